@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ElsterGUI
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,71 @@
+using DevExpress.Xpf.Core;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ElsterGUI
+{
+    /// <summary>
+    /// Interaction logic for browser.xaml
+    /// </summary>
+    public partial class browser : DXWindow
+    {
+        /// <summary>
+        /// Small browser window; the address box starts with the home page, and the constructor and
+        /// the Loaded handler both navigate to it.
+        /// </summary>
+        public browser()
+        {
+            InitializeComponent();
+            // new Uri throws on text that is not an absolute URI, so a bad default address fails
+            // here, in the constructor.
+            webBrowser.Navigate(new Uri(adressbox.Text.ToString()));
+            adress.Content = adressbox.Text;
+
+            
+        }
+
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            // Typed text goes through new Uri, so an entry without a scheme throws instead of
+            // navigating.
+            webBrowser.Navigate(new Uri(adressbox.Text.ToString()));
+            adress.Content = adressbox.Text;
+
+        }
+
+        private void Button_Click_1(object sender, RoutedEventArgs e)
+        {
+            webBrowser.Navigate("http://www.vendor.example");
+            adress.Content = "http://www.vendor.example";
+        }
+
+        private void Button_Click_2(object sender, RoutedEventArgs e)
+        {
+            webBrowser.Refresh();
+        }
+
+        private void Button_Click_3(object sender, RoutedEventArgs e)
+        {
+
+        }
+
+        private void Button_Click_4(object sender, RoutedEventArgs e)
+        {
+            // GoBack throws when there is no page in the history; nothing here checks CanGoBack.
+            webBrowser.GoBack();
+        }
+
+        private void Bvor_Click(object sender, RoutedEventArgs e)
+        {
+            // GoForward likewise requires a forward entry in the history.
+            webBrowser.GoForward();
+        }
+
+        private void webBrowser_Loaded(object sender, RoutedEventArgs e)
+        {
+            webBrowser.Navigate(new Uri(adressbox.Text.ToString()));
+            adress.Content = adressbox.Text;
+        }
+    }
+}
