@@ -293,7 +293,8 @@ namespace lanmevio.system.tools
             gkWSCustomerAPName = 141,
             gkWSCustomerAPTelefon = 142,
             gkWSCustomerAPEMail = 143,
-            gkWSCustomerIdentNew = 144
+            gkWSCustomerIdentNew = 144,
+            WebservicePrefix = 145
         }
         /// <summary>
         ///  Globalen Verschlüsselten Wert anhand von Schlüssel erhalten. Mit RC4 verschlüsselt.

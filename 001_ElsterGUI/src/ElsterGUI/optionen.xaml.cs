@@ -328,7 +328,7 @@ namespace ElsterGUI
             {
                 if (config.testDefaultConnectionString())
                 {
-                    if (ElsterConfig.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.Elster_Abrechnung_Lizenz) == "1")
+                    if (ElsterConfig.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkWSLicWebservice) == "1")
                         optionTabAbrechnung.Visibility = Visibility.Visible;
                 }
             }

@@ -199,7 +199,7 @@ namespace BraneZo.Elster
                     if (basisPath.EndsWith("\\"))
                         basisPath = basisPath.Substring(0, basisPath.Length - 1);
                     if (basisPath.EndsWith("\\BraneZo"))
-                        basisPath = basisPath.Substring(0, basisPath.Length - 11);
+                        basisPath = basisPath.Substring(0, basisPath.Length - 8);
                 }
             }
             int i = 1;
@@ -216,7 +216,7 @@ namespace BraneZo.Elster
                             if (basisPath.EndsWith("\\"))
                                 basisPath = basisPath.Substring(0, basisPath.Length - 1);
                             if (basisPath.EndsWith("\\BraneZo"))
-                                basisPath = basisPath.Substring(0, basisPath.Length - 11);
+                                basisPath = basisPath.Substring(0, basisPath.Length - 8);
                         }
                     }
                     if (args[i] == "--force-update")
@@ -722,7 +722,7 @@ namespace BraneZo.Elster
             }
 
             if (count >= ElsterKonstanten.MIN_COUNT_SQL_SCRIPTS)
-                GetVelvaTroTools().SetGlobalValue(lanmevio.system.tools.velvatroSystemTools.EnumGlobalKeys.DATABASE_VERSION, BraneZo.Helper.ElsterKonstanten.PRODUCT_DB_VERSION);
+                GetVelvaTroTools().SetGlobalValue(lanmevio.system.tools.velvatroSystemTools.EnumGlobalKeys.gkBraneZoVersion, BraneZo.Helper.ElsterKonstanten.PRODUCT_DB_VERSION);
             return true;
         }
 
