@@ -7,6 +7,7 @@ namespace lanmevio.insopm {
         Export = 2,
         Word = 3,
         Elster = 4,
-        sonstiges = 9
+        sonstiges = 9,
+        Audit = 10
     }
 }

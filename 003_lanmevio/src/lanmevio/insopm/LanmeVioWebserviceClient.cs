@@ -91,10 +91,10 @@ namespace lanmevio.insopm
             // data to send:
             string TextToSend = "10" + fragment + getXML();
 
-            string hostname = lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.WebserviceAddress);
+            string hostname = lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkWSServiceRemoteHost);
             // Convert.ToInt32 throws if the stored port is not numeric; send leaves exceptions to
             // the caller.
-            int port = Convert.ToInt32(lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.WebservicePort));
+            int port = Convert.ToInt32(lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkWSServiceRemotePort));
             SocketHandler ToSend = new SocketHandler(hostname, port);
             if (ToSend.send(TextToSend, out _data_received)) // onnect to the hostname
             {
