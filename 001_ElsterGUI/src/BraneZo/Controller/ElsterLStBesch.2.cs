@@ -8,8 +8,6 @@ using BraneZo.EricModule;
 using System.Xml;
 using System.IO;
 using System.Windows;
-using ErrorLogger;
-using BraneZo.XmlDefs.Belege;
 using BraneZo.Elster;
 using BraneZo.XmlDefs.Basis;
 using System.Data.SqlClient;
@@ -44,7 +42,7 @@ namespace BraneZo.Controller
             string thisExeDir = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
             string elsterDir = ElsterConfig.getElsterHomePath();
 
-            ErrorLogger.ErrorLogger.GetErrorLogger().logInfo("ErstelleLohnsteuerbescheinigung Verfahren: "+verfahren.AZ);
+            ErrorLogger.GetErrorLogger().logInfo("ErstelleLohnsteuerbescheinigung Verfahren: "+verfahren.AZ);
 
             if (!Directory.Exists(elsterDir))
             {
@@ -231,14 +229,11 @@ namespace BraneZo.Controller
                             {
                                 if (x._elster_sent_lstbs.von != null && x._elster_sent_lstbs.bis != null)
                                 {
-                                    // This takes the current record's period and kmID, not the
-                                    // stored certificate's. The overlap test below then always
-                                    // compares the period with itself.
                                     refBuchungen.Add(new ReferenzBuchung()
                                     {
-                                        von = mitarbeiterdatum.von.GetValueOrDefault(),
-                                        bis = mitarbeiterdatum.bis.GetValueOrDefault(),
-                                        kmid = mitarbeiterdatum.kmID,
+                                        von = x._elster_sent_lstbs.von.GetValueOrDefault(),
+                                        bis = x._elster_sent_lstbs.bis.GetValueOrDefault(),
+                                        kmid = x._elster_sent_lstbs.kmID,
                                         transferticket = x.slog.TransferTicket,
                                         zeitstempel = x.slog.Zeitstempel
                                     });
@@ -517,7 +512,7 @@ namespace BraneZo.Controller
                                 resultHandler("Prüfung der Steuernummer ist fehlgeschlagen. Bitte prüfen Sie Steuernummer (vor Eröffnung) sowie das Bundesland in den Verfahrensdaten!");
                                 return;
                             }
-                            ErrorLogger.ErrorLogger.GetErrorLogger().logInfo("Steuernummer: " + SteuerNr + " Ergebnis:" + ret2);
+                            ErrorLogger.GetErrorLogger().logInfo("Steuernummer: " + SteuerNr + " Ergebnis:" + ret2);
                             elster_protokoll.Steuernummer = SteuerNr;
                         }
 
@@ -537,7 +532,7 @@ namespace BraneZo.Controller
                             dauer.jahr = LohnsteuerbescheinigungJahr.Item2019;
                         }
 
-                        ErrorLogger.ErrorLogger.GetErrorLogger().logInfo("Steuerjahr: " + by.ToString());
+                        ErrorLogger.GetErrorLogger().logInfo("Steuerjahr: " + by.ToString());
                         switch (by)
                         {
                             case "2016":
@@ -1270,11 +1265,11 @@ namespace BraneZo.Controller
                                 };
                             elster_sent_lstbs.Add(els_sent_lstb);
 
-                            ErrorLogger.ErrorLogger.GetErrorLogger().logInfo($"Mitarbeiter {mitarbeiterdatum.MitarbeiterPersonalnummer} hinzugefügt.");
+                            ErrorLogger.GetErrorLogger().logInfo($"Mitarbeiter {mitarbeiterdatum.MitarbeiterPersonalnummer} hinzugefügt.");
                         }
                         catch (Exception e)
                         {
-                            ErrorLogger.ErrorLogger.GetErrorLogger().logInfo($"Mitarbeiter {mitarbeiterdatum.MitarbeiterPersonalnummer} Fehler!");
+                            ErrorLogger.GetErrorLogger().logInfo($"Mitarbeiter {mitarbeiterdatum.MitarbeiterPersonalnummer} Fehler!");
                            resultHandler($"Mitarbeiter {mitarbeiterdatum.MitarbeiterPersonalnummer} Fehler Protokollerstellung");
                         }
                     }
@@ -1372,7 +1367,7 @@ namespace BraneZo.Controller
                         {
                             elster_protokoll.einschraenkung = vault.VonMitarbeiter + "-" + vault.BisMitarbeiter;
                         }
-                        ErrorLogger.ErrorLogger.GetErrorLogger().logInfoKurz("CheckXML");
+                        ErrorLogger.GetErrorLogger().logInfoKurz("CheckXML");
                         bool haserror = false;
                         ret =
                             eric.CheckXML(t_verfahren, code,
@@ -1447,7 +1442,7 @@ namespace BraneZo.Controller
                         }
 
                         
-                        ErrorLogger.ErrorLogger.GetErrorLogger().logInfoKurz("Ergebnis CheckXML:" + ret);
+                        ErrorLogger.GetErrorLogger().logInfoKurz("Ergebnis CheckXML:" + ret);
                         context.txElsterLogSent.Add(elster_protokoll);
                     }
 

@@ -103,7 +103,7 @@ namespace BraneZo.Controller
             txElsterLogSent txElsterLogSent = new txElsterLogSent();
             ObservableCollection<txElsterSentLStBs> observableCollection = new ObservableCollection<txElsterSentLStBs>();
             txElsterLogSent.tbl_ausschuettung = aus;
-            txElsterLogSent.LSTB = new bool?(true);
+            txElsterLogSent.LSTB = true;
             txElsterLogSent.Testmarker = (elsterConfig.Testmarker ? "220000000" : "000000000");
             txElsterLogSent.SteuerJahr = new int?(((DateTime)aus.datum).Year);
             txElsterLogSent.SteuerMonat = new int?(((DateTime)aus.datum).Month);

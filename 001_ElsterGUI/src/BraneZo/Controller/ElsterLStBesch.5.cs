@@ -1,7 +1,6 @@
 using ElsterGUI.Model;
 using System;
 using System.Linq;
-using drModLst;
 using System.Xml;
 using System.Xml.XPath;
 using System.Data.SqlClient;
@@ -11,10 +10,8 @@ using BraneZo.Controller;
 using BraneZo.Elster;
 using System.IO;
 using System.Data;
-using ElsterGUI.ViewModel;
 using BraneZo.EricModule;
 using BraneZo.XmlDefs.Basis;
-using ElsterGUI.Extensions;
 
 
 

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Xml;
+using System.Xml.Serialization;
+using BraneZo.XmlDefs.Basis;
 using BraneZo.Elster;
 using BraneZo.EricModule;
 using BraneZo.Controller;
@@ -236,7 +240,36 @@ namespace BraneZo.Controller {
             return bundesland;
         }
 
+        /// <summary>
+        /// Serialisiert den Datenteil ohne XML-Deklaration, eingerueckt, mit den Standard-Namespaces xsi und xsd am Wurzelelement.
+        /// </summary>
+        private static string GetSerialized(DatenTeil datenteil)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(DatenTeil));
+            StringBuilder sb = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(sb, new XmlWriterSettings { OmitXmlDeclaration = true, Indent = true }))
+            {
+                serializer.Serialize(writer, datenteil);
+            }
+            return sb.ToString();
+        }
 
+        /// <summary>
+        /// Liefert den Text des ersten Knotens zum XPath; die Namen im XPath stehen ohne Praefix im angegebenen Namespace.
+        /// </summary>
+        private static string XmlGetSingleNode(string xml, string xpath, string namespaceUri)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            XmlNamespaceManager nsmgr = new XmlNamespaceManager(doc.NameTable);
+            if (!String.IsNullOrEmpty(namespaceUri))
+            {
+                nsmgr.AddNamespace("ns", namespaceUri);
+                xpath = Regex.Replace(xpath, @"(?<=^|/)(?=[A-Za-z_])", "ns:");
+            }
+            XmlNode node = doc.SelectSingleNode(xpath, nsmgr);
+            return node?.InnerText;
+        }
     }
 
 }

@@ -96,6 +96,10 @@ namespace BraneZo.XmlDefs.LstA {
         
         private string kz74Field;
         
+        private string kz76Field;
+        
+        private string kz77Field;
+        
         private string kz78_lfdJahrField;
         
         private string kz78Field;
@@ -534,6 +538,26 @@ namespace BraneZo.XmlDefs.LstA {
             }
             set {
                 this.kz74Field = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string Kz76 {
+            get {
+                return this.kz76Field;
+            }
+            set {
+                this.kz76Field = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string Kz77 {
+            get {
+                return this.kz77Field;
+            }
+            set {
+                this.kz77Field = value;
             }
         }
         
