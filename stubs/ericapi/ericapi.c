@@ -1313,6 +1313,11 @@ static int transfer_pruefen(const char *verfahren, const char *xml, puffer *p)
             fehlerzeile(&f, tm->zeile, tm->spalte, "Der Testmerker '%s' ist nicht neunstellig numerisch", t);
         free(t);
     }
+    /* A wage-tax return goes to the tax office and holds its case below Anmeldungssteuern. */
+    knoten *da = kind(th, "DatenArt");
+    char *datenart = da ? text_von(da) : NULL;
+    int lsta = datenart && !strcmp(datenart, "LStA");
+    free(datenart);
     knoten *dt = kind(wurzel, "DatenTeil");
     if (!dt)
         fehlerzeile(&f, wurzel->zeile, wurzel->spalte, "Das Element 'DatenTeil' fehlt");
@@ -1331,6 +1336,13 @@ static int transfer_pruefen(const char *verfahren, const char *xml, puffer *p)
         free(t);
         if (!nd) fehlerzeile(&f, nb->zeile, nb->spalte, "Im Nutzdatenblock fehlt das Element 'Nutzdaten'");
         else if (!nd->erstes) fehlerzeile(&f, nd->zeile, nd->spalte, "Das Element 'Nutzdaten' enthaelt keine Daten");
+        else if (lsta && !kind(kind(nd, "Anmeldungssteuern"), "Steuerfall"))
+            fehlerzeile(&f, nd->zeile, nd->spalte, "In den Nutzdaten der Anmeldung fehlt 'Anmeldungssteuern/Steuerfall'");
+        knoten *emp = kind(nh, "Empfaenger");
+        const char *id = emp ? attr_wert(emp, "id") : NULL;
+        if (lsta && nh && (!id || strcmp(id, "F")))
+            fehlerzeile(&f, emp ? emp->zeile : nh->zeile, emp ? emp->spalte : nh->spalte,
+                        "Eine Anmeldung geht an das Finanzamt: Empfaenger mit id 'F' erwartet");
     }
     knoten_frei(wurzel);
     return fehler_ausgeben(&f, p);

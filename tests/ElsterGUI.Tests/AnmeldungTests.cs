@@ -63,6 +63,8 @@ namespace ElsterGUI.Tests
             Assert.True(log.Anmeldung);
             Assert.Equal("9181012345678", log.Steuernummer);
             foreach (string teil in new[] { "<Verfahren>ElsterAnmeldung</Verfahren>", "<DatenArt>LStA</DatenArt>",
+                "<Empfaenger id=\"F\">9181</Empfaenger>", "<Anmeldungssteuern art=\"LStA\" version=\"2024\">",
+                "<Erstellungsdatum>" + DateTime.Now.ToString("yyyyMMdd") + "</Erstellungsdatum>", "<Steuerfall>",
                 "<Jahr>2024</Jahr>", "<Zeitraum>03</Zeitraum>", "<Steuernummer>9181012345678</Steuernummer>", "<Kz10>1</Kz10>",
                 "<Kz42>1234,50</Kz42>", "<Kz49>67,89</Kz49>", "<Kz61>50,00</Kz61>", "<Kz62>12,34</Kz62>", "<Kz76>0,50</Kz76>",
                 "<Kz83>1365,23</Kz83>", "<Kz86>3</Kz86>" })

@@ -314,10 +314,11 @@ namespace BraneZo.Controller
                 {
                     version = NutzdatenHeaderVersion.Item11,
                     NutzdatenTicket = "1",
+                    // A return goes to the tax office: the four digits of its BuFa number
                     Empfaenger = new NDH_Empfaenger
                     {
-                        id = EmpfaengerIDS.L,
-                        Value = proxy.BundeslandElsterKuerzel
+                        id = EmpfaengerIDS.F,
+                        Value = steuernummer.Substring(0, 4)
                     },
                     Hersteller = new NDH_HerstellerCType
                     {
@@ -328,7 +329,22 @@ namespace BraneZo.Controller
                 },
                 Nutzdaten = new NutzdatenCType
                 {
-                    Lohnsteueranmeldung = anmeldung
+                    Anmeldungssteuern = new AnmeldungssteuernCType
+                    {
+                        art = "LStA",
+                        version = datum.Year.ToString("0000"),
+                        DatenLieferant = new DatenLieferantCType
+                        {
+                            Name = elsterConfig.DatenuebermittlerName,
+                            Strasse = elsterConfig.DatenuebermittlerStrasse,
+                            PLZ = elsterConfig.DatenuebermittlerPLZ,
+                            Ort = elsterConfig.DatenuebermittlerOrt,
+                            Telefon = elsterConfig.DatenuebermittlerTelefon,
+                            Email = elsterConfig.DatenuebermittlerEmail
+                        },
+                        Erstellungsdatum = DateTime.Now.ToString("yyyyMMdd"),
+                        Steuerfall = new lstaSteuerfallType { Lohnsteueranmeldung = anmeldung }
+                    }
                 }
             };
 

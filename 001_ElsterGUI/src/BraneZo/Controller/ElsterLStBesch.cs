@@ -241,7 +241,7 @@ namespace BraneZo.Controller {
         }
 
         /// <summary>
-        /// Serialisiert den Datenteil ohne XML-Deklaration, eingerueckt, mit den Standard-Namespaces xsi und xsd am Wurzelelement.
+        /// Serialisiert den Datenteil ohne XML-Deklaration, eingerückt, mit den Standard-Namespaces xsi und xsd am Wurzelelement.
         /// </summary>
         private static string GetSerialized(DatenTeil datenteil)
         {
@@ -255,7 +255,7 @@ namespace BraneZo.Controller {
         }
 
         /// <summary>
-        /// Liefert den Text des ersten Knotens zum XPath; die Namen im XPath stehen ohne Praefix im angegebenen Namespace.
+        /// Liefert den Text des ersten Knotens zum XPath; die Namen im XPath stehen ohne Präfix im angegebenen Namespace.
         /// </summary>
         private static string XmlGetSingleNode(string xml, string xpath, string namespaceUri)
         {

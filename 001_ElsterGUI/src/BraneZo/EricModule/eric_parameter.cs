@@ -52,6 +52,6 @@ namespace BraneZo.EricModule
 	public enum eric_pinstatus
 	{
 		ERIC_PIN_STATUS_BLOCKED = 1, // ERIC_PIN_STATUS_BLOCKED: Zertifikat gesperrt
-		ERIC_PIN_STATUS_LAST_RETRY = 3, // ERIC_PIN_STATUS_LAST_RETRY: Die naechste falsche PIN sperrt das Zertifikat
+		ERIC_PIN_STATUS_LAST_RETRY = 3, // ERIC_PIN_STATUS_LAST_RETRY: Die nächste falsche PIN sperrt das Zertifikat
 	}
 }

@@ -5,7 +5,7 @@ namespace BraneZo.Helper
     public static class ElsterHelperClass
     {
         /// <summary>
-        /// Ersetzt Umlaute und entfernt alle Zeichen ausser Buchstaben, Ziffern, Leerzeichen, Punkt und Bindestrich.
+        /// Ersetzt Umlaute und entfernt alle Zeichen außer Buchstaben, Ziffern, Leerzeichen, Punkt und Bindestrich.
         /// </summary>
         public static string removeSpecialChars(string s)
         {

@@ -1,7 +1,7 @@
 namespace BraneZo.Helper
 {
     /// <summary>
-    /// Feste Werte des Programms: Produktangaben fuer den Nutzdatenkopf und das Transferheader,
+    /// Feste Werte des Programms: Produktangaben für den Nutzdatenkopf und das Transferheader,
     /// das Unterverzeichnis der ERiC-Bibliothek und der Stand der Datenbankskripte.
     /// </summary>
     public static class ElsterKonstanten

@@ -73,14 +73,21 @@ namespace ElsterGUI.View
             buttonZertifikat.Visibility = ElsterConfig.advanced() ? Visibility.Visible : Visibility.Collapsed;
 
             // Datenbank aktualisieren: die Skripte laufen, wenn der Datenbankstand nicht der des
-            // Programms ist oder --force-update angegeben wurde; --sqlsuper führt zusätzlich die
-            // *.ssql-Skripte aus.
+            // Programms ist, sich nicht lesen lässt (neue Datenbank ohne txGlobal) oder
+            // --force-update angegeben wurde; --sqlsuper führt zusätzlich die *.ssql-Skripte aus.
             using (new WaitCursor())
             {
                 try
                 {
-                    if (ElsterConfig.forceUpdate()
-                        || ElsterConfig.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkBraneZoVersion) != ElsterKonstanten.PRODUCT_DB_VERSION)
+                    string datenbankstand = null;
+                    try
+                    {
+                        datenbankstand = ElsterConfig.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkBraneZoVersion);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    if (ElsterConfig.forceUpdate() || datenbankstand != ElsterKonstanten.PRODUCT_DB_VERSION)
                     {
                         if (!config.CheckAndUpdateDB())
                             MessageBox.Show("Die Aktualisierung der Datenbank ist fehlgeschlagen.");
@@ -230,6 +237,11 @@ namespace ElsterGUI.View
             txElsterLogSent sendung = AusgewaehlteSendung();
             if (sendung == null)
                 return;
+            if (!sendung.gesendet)
+            {
+                MessageBox.Show("Nur für gesendete Meldungen gibt es ein Protokoll!");
+                return;
+            }
 
             string protokolldatei;
             using (new WaitCursor())

@@ -3,7 +3,8 @@ using System.Xml.Serialization;
 // 
 // NutzdatenHeader, Nutzdaten und Datenabholung, im Stil des von xsd erzeugten Codes (Generated.cs).
 // Header und Nutzdaten haben wie DatenTeil und Nutzdatenblock keinen Namespace; die Datenabholung wird
-// mit v11 geschrieben und vom Controller nach dem Serialisieren auf den Namespace der Datenabholung umgeschrieben.
+// mit v11 geschrieben. HoleProtokoll schreibt sie nach dem Serialisieren auf den Namespace der Datenabholung
+// um, PruefeTickets sendet sie unverändert in v11.
 // 
 
 
@@ -186,6 +187,8 @@ namespace BraneZo.XmlDefs.Basis {
     public enum EmpfaengerIDS {
         
         L,
+        
+        F,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]

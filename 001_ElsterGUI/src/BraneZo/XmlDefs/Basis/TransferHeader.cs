@@ -2,7 +2,8 @@ using System.Xml.Serialization;
 
 // 
 // Typen, die Generated.cs nur als Typ von Eigenschaften nennt (TransferHeader, Datei, Status, Protokoll),
-// im Stil des von xsd erzeugten Codes; die Aufzählungen tragen die Werte, die das Programm verwendet.
+// im Stil des von xsd erzeugten Codes. Das Programm baut weder einen TransferHeaderCType (den Transferheader
+// erstellt ERiC mit CreateTH) noch eine ProtokollAnforderung; die Aufzählungen haben daher keine Werte.
 // 
 
 
@@ -11,41 +12,24 @@ namespace BraneZo.XmlDefs.Basis {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elster.de/elsterxml/schema/v11")]
     public enum VerfahrenSType {
-        
-        ElsterLohn,
-        
-        ElsterDatenabholung,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elster.de/elsterxml/schema/v11")]
     public enum DatenArtSType {
-        
-        LStB,
-        
-        ElsterLohnDaten,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elster.de/elsterxml/schema/v11")]
     public enum VorgangSType {
-        
-        [System.Xml.Serialization.XmlEnumAttribute("send-Auth")]
-        sendAuth,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elster.de/elsterxml/schema/v11")]
     public enum TestmerkerSType {
-        
-        [System.Xml.Serialization.XmlEnumAttribute("220000000")]
-        Item220000000,
-        
-        [System.Xml.Serialization.XmlEnumAttribute("700000001")]
-        Item700000001,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
@@ -76,25 +60,18 @@ namespace BraneZo.XmlDefs.Basis {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://www.elster.de/elsterxml/schema/v11")]
     public enum TransferHeaderCTypeVersion {
-        
-        [System.Xml.Serialization.XmlEnumAttribute("11")]
-        Item11,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elster.de/elsterxml/schema/v11")]
     public enum VerschluesselungSType {
-        
-        CMSEncryptedData,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elster.de/elsterxml/schema/v11")]
     public enum KompressionSType {
-        
-        GZIP,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
@@ -125,17 +102,11 @@ namespace BraneZo.XmlDefs.Basis {
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elster.de/2002/XMLSchema")]
     public enum ProtokollAnforderungVersionSType1 {
-        
-        [System.Xml.Serialization.XmlEnumAttribute("1")]
-        Item1,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elster.de/2002/XMLSchema")]
     public enum ProtokollVersionSType1 {
-        
-        [System.Xml.Serialization.XmlEnumAttribute("1")]
-        Item1,
     }
 }

@@ -10,15 +10,15 @@ namespace BraneZo.XmlDefs.LstA {
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.elster.de/elsterxml/schema/v11")]
     public class NutzdatenCType {
         
-        private lstaSteuerfallTypeLohnsteueranmeldung lohnsteueranmeldungField;
+        private AnmeldungssteuernCType anmeldungssteuernField;
         
         /// <remarks/>
-        public lstaSteuerfallTypeLohnsteueranmeldung Lohnsteueranmeldung {
+        public AnmeldungssteuernCType Anmeldungssteuern {
             get {
-                return this.lohnsteueranmeldungField;
+                return this.anmeldungssteuernField;
             }
             set {
-                this.lohnsteueranmeldungField = value;
+                this.anmeldungssteuernField = value;
             }
         }
     }
