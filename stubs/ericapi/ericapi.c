@@ -4,9 +4,11 @@
  * this small library implements the functions that the program's wrapper
  * BraneZo.EricModule.Eric imports, written from what the program's callers expect:
  *
- *  - start and end (plugin and log folder), proxy setting, version information and error texts;
+ *  - start and end (log folder), proxy setting (answered OK; the server is local), version
+ *    information and error texts;
  *  - checks of tax ids, tax numbers and tax office numbers, and a small table of tax offices;
- *  - a PIN-protected key file ("certificate"): create, open, PIN status, public key;
+ *  - a PIN-protected key file ("certificate"): create, open, PIN status, public key; a wrong PIN
+ *    is refused each time, the key file has no retry counter and never locks;
  *  - the transfer header around a data part, and a check of the transfer XML that reports each
  *    fault as "Fehler: XML Document in Zeile N ...";
  *  - a plain stand-in of the tax authority's server inside EricBearbeiteVorgang: a filing that is
@@ -42,9 +44,7 @@
 #define ERIC_GLOBAL_ILLEGAL_STATE 610001017
 #define ERIC_GLOBAL_UNKNOWN_PARAMETER_ERROR 610001102
 #define ERIC_GLOBAL_VERSCHLUESSELUNGS_PARAMETER_NICHT_ANGEGEBEN 610001206
-#define ERIC_GLOBAL_SEND_FLAG_MEHR_ALS_EINES 610001209
 #define ERIC_GLOBAL_UNGUELTIGER_PARAMETER 610001222
-#define ERIC_GLOBAL_DRUCK_FUER_VERFAHREN_NICHT_ERLAUBT 610001224
 #define ERIC_GLOBAL_IDNUMMER_LAENGE_UNGUELTIG 610001520
 #define ERIC_GLOBAL_IDNUMMER_NICHT_NUMERISCH 610001521
 #define ERIC_GLOBAL_IDNUMMER_NICHT_GENAU_EINE_ZIFFER_DOPPELT 610001522
@@ -57,7 +57,6 @@
 #define ERIC_CRYPT_E_INVALID_HANDLE 610201101
 #define ERIC_CRYPT_E_PSE_PATH 610201105
 #define ERIC_CRYPT_E_PIN_WRONG 610201106
-#define ERIC_CRYPT_E_PIN_LOCKED 610201107
 #define ERIC_CRYPT_E_DECRYPT 610201125
 #define ERIC_CRYPT_E_P11_SLOT_EMPTY 610201126
 #define ERIC_CRYPT_PIN_BENOETIGT 610201205
@@ -65,17 +64,12 @@
 #define ERIC_IO_PARSE_FEHLER 610301006
 #define ERIC_IO_READER_SCHEMA_VALIDIERUNGSFEHLER 610301200
 
-/* eric_bearbeitung_flag */
-#define ERIC_VALIDIERE 2
+/* eric_bearbeitung_flag: the callers only send */
 #define ERIC_SENDE 4
-#define ERIC_DRUCKE 32
 
 /* PIN status reported by EricGetPinStatus */
 #define PIN_STATUS_OK 0
-#define PIN_STATUS_GESPERRT 1
 #define PIN_STATUS_FEHLVERSUCH 2
-#define PIN_STATUS_LETZTER_VERSUCH 3
-#define MAX_FEHLVERSUCHE 3
 
 #define NS_ELSTER "http://www.elster.de/elsterxml/schema/v11"
 #define NS_VERSION "http://www.elster.de/EricXML/1.0/EricVersion"
@@ -90,9 +84,7 @@ static const struct { int code; const char *text; } fehlertexte[] = {
     { ERIC_GLOBAL_ILLEGAL_STATE, "Ungültiger Programmzustand; die Funktion kann nicht zu diesem Zeitpunkt aufgerufen werden" },
     { ERIC_GLOBAL_UNKNOWN_PARAMETER_ERROR, "Es wurde ein ungültiger Steuerparameter verwendet" },
     { ERIC_GLOBAL_VERSCHLUESSELUNGS_PARAMETER_NICHT_ANGEGEBEN, "Es wurden keine Ver- und Entschlüsselungsparameter angegeben" },
-    { ERIC_GLOBAL_SEND_FLAG_MEHR_ALS_EINES, "Es wurde mehr als eines der Flags ERIC_VALIDIERE, ERIC_SENDE oder ERIC_DRUCKE gleichzeitig gesetzt." },
     { ERIC_GLOBAL_UNGUELTIGER_PARAMETER, "Der übergebene Parameter ist ungültig" },
-    { ERIC_GLOBAL_DRUCK_FUER_VERFAHREN_NICHT_ERLAUBT, "Drucken ist nicht erlaubt für die angegebene Verfahrenskonstellation." },
     { ERIC_GLOBAL_IDNUMMER_LAENGE_UNGUELTIG, "Die ID-Nummer hat eine ungültige Länge" },
     { ERIC_GLOBAL_IDNUMMER_NICHT_NUMERISCH, "Die ID-Nummer ist nicht numerisch" },
     { ERIC_GLOBAL_IDNUMMER_NICHT_GENAU_EINE_ZIFFER_DOPPELT, "In den ersten 10 Stellen der ID-Nummer kommt nicht genau eine Ziffer mehrfach vor" },
@@ -105,7 +97,6 @@ static const struct { int code; const char *text; } fehlertexte[] = {
     { ERIC_CRYPT_E_INVALID_HANDLE, "Ungültiges SessionHandle" },
     { ERIC_CRYPT_E_PSE_PATH, "Pfad bzw. Inhalt falsch" },
     { ERIC_CRYPT_E_PIN_WRONG, "Falsche PIN eingegeben" },
-    { ERIC_CRYPT_E_PIN_LOCKED, "Zertifikat gesperrt" },
     { ERIC_CRYPT_E_DECRYPT, "Es ist ein Fehler bei Entschlüsselung des Dokumentes aufgetreten." },
     { ERIC_CRYPT_E_P11_SLOT_EMPTY, "Es konnte kein Token in den angegebenen Slots gefunden werden." },
     { ERIC_CRYPT_PIN_BENOETIGT, "Die PIN zum entsperren des Zertifikates wird benötigt" },
@@ -395,16 +386,6 @@ static int l_entitaet(leser *l, puffer *p)
     else if (len == 3 && !strncmp(e, "amp", 3)) p_add(p, "&");
     else if (len == 4 && !strncmp(e, "quot", 4)) p_add(p, "\"");
     else if (len == 4 && !strncmp(e, "apos", 4)) p_add(p, "'");
-    else if (len > 1 && e[0] == '#') {
-        unsigned long cp = e[1] == 'x' ? strtoul(e + 2, NULL, 16) : strtoul(e + 1, NULL, 10);
-        char u[4];
-        int k;
-        if (cp < 0x80) { u[0] = (char)cp; k = 1; }
-        else if (cp < 0x800) { u[0] = 0xC0 | cp >> 6; u[1] = 0x80 | (cp & 63); k = 2; }
-        else if (cp < 0x10000) { u[0] = 0xE0 | cp >> 12; u[1] = 0x80 | (cp >> 6 & 63); u[2] = 0x80 | (cp & 63); k = 3; }
-        else { u[0] = 0xF0 | cp >> 18; u[1] = 0x80 | (cp >> 12 & 63); u[2] = 0x80 | (cp >> 6 & 63); u[3] = 0x80 | (cp & 63); k = 4; }
-        p_add_n(p, u, k);
-    }
     else {
         l->i = start;
         return l_fehler(l, "Unbekannte Entitaet '&%.*s;'", (int)len, e);
@@ -464,13 +445,6 @@ static int l_inhalt(leser *l, knoten *k)
             return 1;
         }
         if (l_ist(l, "<!--")) { if (!l_ueberspringe_bis(l, "-->", "Kommentar")) return 0; continue; }
-        if (l_ist(l, "<![CDATA[")) {
-            l_weiter_n(l, 9);
-            size_t start = l->i;
-            if (!l_ueberspringe_bis(l, "]]>", "CDATA-Abschnitt")) return 0;
-            p_add_n(&k->text, l->s + start, l->i - start - 3);
-            continue;
-        }
         if (l_ist(l, "<?")) { if (!l_ueberspringe_bis(l, "?>", "Verarbeitungsanweisung")) return 0; continue; }
         if (l_zeichen(l) == '<') {
             knoten *kind = l_element(l, k);
@@ -522,10 +496,6 @@ static knoten *l_element(leser *l, knoten *eltern)
             free(name); free(wert.s); knoten_frei(k); return NULL;
         }
         l_weiter(l);
-        if (attr_wert(k, name) && strncmp(name, "xmlns", 5)) {
-            l_fehler(l, "Attribut '%s' ist doppelt angegeben", name);
-            free(name); free(wert.s); knoten_frei(k); return NULL;
-        }
         attr *a = calloc(1, sizeof *a);
         a->name = name;
         a->wert = wert.s ? wert.s : kopie("");
@@ -535,7 +505,6 @@ static knoten *l_element(leser *l, knoten *eltern)
     const char *doppelpunkt = strchr(k->name, ':');
     k->lokal = doppelpunkt ? doppelpunkt + 1 : k->name;
     const char *ns = doppelpunkt ? ns_suche(k, k->name, (size_t)(doppelpunkt - k->name)) : ns_suche(k, NULL, 0);
-    if (!ns) { l_fehler(l, "Namensraum-Praefix von '%s' ist nicht deklariert", k->name); knoten_frei(k); return NULL; }
     k->ns = kopie(ns);
     if (l_ist(l, "/>")) { l_weiter_n(l, 2); return k; }
     l_weiter(l);
@@ -557,7 +526,6 @@ static knoten *xml_lesen(const char *text, leser *l)
         if (l_ende(l)) break;
         if (l_ist(l, "<?")) { if (!l_ueberspringe_bis(l, "?>", "Verarbeitungsanweisung")) break; continue; }
         if (l_ist(l, "<!--")) { if (!l_ueberspringe_bis(l, "-->", "Kommentar")) break; continue; }
-        if (l_ist(l, "<!")) { if (!l_ueberspringe_bis(l, ">", "Dokumenttyp")) break; continue; }
         if (l_zeichen(l) != '<') { l_fehler(l, wurzel ? "Text nach dem Wurzelelement" : "Text vor dem Wurzelelement"); break; }
         if (wurzel) { l_fehler(l, "Mehr als ein Wurzelelement"); break; }
         wurzel = l_element(l, NULL);
@@ -612,12 +580,7 @@ static char *wert_von(knoten *k, const char *name)
 /* ------------------------------------------------------------------ files and state */
 
 static int initialisiert = 0;
-static int ausfuehrlich = 0;
-static char *plugin_pfad = NULL;
 static char *log_pfad = NULL;
-static int proxy_aktiv = 0;
-static char *proxy_adresse = NULL;
-static char *proxy_port = NULL;
 
 #define MAX_HANDLES 32
 static char *handles[MAX_HANDLES]; /* key file per certificate handle (handle = index + 1) */
@@ -676,23 +639,6 @@ static void jetzt(const char *format, char *out, size_t n)
     struct tm tm;
     localtime_r(&t, &tm);
     strftime(out, n, format, &tm);
-}
-static void protokolliere(const char *fmt, ...)
-{
-    if (!log_pfad) return;
-    char *datei = pfad_verbinden(log_pfad, "ericapi.log");
-    FILE *f = fopen(datei, "ab");
-    free(datei);
-    if (!f) return;
-    char zeit[32];
-    jetzt("%Y-%m-%d %H:%M:%S", zeit, sizeof zeit);
-    fprintf(f, "%s ", zeit);
-    va_list ap;
-    va_start(ap, fmt);
-    vfprintf(f, fmt, ap);
-    va_end(ap);
-    fputc('\n', f);
-    fclose(f);
 }
 static void zufall(unsigned char *b, size_t n)
 {
@@ -783,32 +729,26 @@ static int handle_datei(uint32_t handle, const char **datei)
     *datei = handles[handle-1];
     return ERIC_OK;
 }
-/* Checks the PIN against the key file and, if right, gives the secret. Wrong PINs are counted
-   in the file; after MAX_FEHLVERSUCHE the key is blocked. */
+/* Checks the PIN against the key file and, if right, gives the secret. A key file has no retry
+   counter: a wrong PIN is refused each time and only noted in the file for EricGetPinStatus. */
 static int pin_pruefen(const char *datei, const char *pin, unsigned char geheim[32])
 {
     eintraege e;
     unsigned char salz[16], verdeckt[32], maske[32];
     if (!eintraege_lesen(datei, &e)) return ERIC_CRYPT_E_PSE_PATH;
     int rc = ERIC_OK;
-    int fehlversuche = atoi(eintrag(&e, "fehlversuche"));
     char pruef[65];
     if (!unhex(eintrag(&e, "salz"), salz, 16) || !unhex(eintrag(&e, "schluessel"), verdeckt, 32)) rc = ERIC_CRYPT_E_PSE_PATH;
-    else if (fehlversuche >= MAX_FEHLVERSUCHE) rc = ERIC_CRYPT_E_PIN_LOCKED;
     else if (leer(pin)) rc = ERIC_CRYPT_PIN_BENOETIGT;
     else {
         pin_pruefwert(salz, pin, pruef);
-        char zahl[16];
-        if (strcmp(pruef, eintrag(&e, "pinpruefwert"))) {
-            snprintf(zahl, sizeof zahl, "%d", fehlversuche + 1);
-            eintrag_setzen(&e, "fehlversuche", zahl);
+        int falsch = strcmp(pruef, eintrag(&e, "pinpruefwert")) != 0;
+        if (falsch != !strcmp(eintrag(&e, "fehlversuch"), "1")) {
+            eintrag_setzen(&e, "fehlversuch", falsch ? "1" : "0");
             eintraege_schreiben(datei, &e, "Schluesseldatei (PIN-geschuetzt)");
-            rc = ERIC_CRYPT_E_PIN_WRONG;
-        } else {
-            if (fehlversuche) {
-                eintrag_setzen(&e, "fehlversuche", "0");
-                eintraege_schreiben(datei, &e, "Schluesseldatei (PIN-geschuetzt)");
-            }
+        }
+        if (falsch) rc = ERIC_CRYPT_E_PIN_WRONG;
+        else {
             pin_maske(salz, pin, maske);
             for (int i = 0; i < 32; i++) geheim[i] = verdeckt[i] ^ maske[i];
         }
@@ -923,40 +863,32 @@ typedef struct {
 
 EXPORT void EricFreeString(char *text) { free(text); }
 
+/* The log folder holds the server stand-in's inbox; no log is written. */
 EXPORT int EricInitialisiere(const char *pluginPfad, const char *logPfad, int ausfuehrlichesLog)
 {
+    (void)pluginPfad; (void)ausfuehrlichesLog;
     if (leer(logPfad)) return ERIC_GLOBAL_UNGUELTIGER_PARAMETER;
     if (!ist_verzeichnis(logPfad) && !verzeichnis_anlegen(logPfad)) return ERIC_GLOBAL_DATEI_NICHT_GEFUNDEN;
-    free(plugin_pfad); free(log_pfad);
-    plugin_pfad = kopie(pluginPfad);
+    free(log_pfad);
     log_pfad = kopie(logPfad);
-    ausfuehrlich = ausfuehrlichesLog;
     initialisiert = 1;
-    protokolliere("Initialisiert, Plugins: %s", plugin_pfad);
     return ERIC_OK;
 }
 
 EXPORT int EricBeende(void)
 {
     if (!initialisiert) return ERIC_GLOBAL_ILLEGAL_STATE;
-    protokolliere("Beendet");
     for (int i = 0; i < MAX_HANDLES; i++) { free(handles[i]); handles[i] = NULL; }
-    free(plugin_pfad); free(log_pfad); free(proxy_adresse); free(proxy_port);
-    plugin_pfad = log_pfad = proxy_adresse = proxy_port = NULL;
-    proxy_aktiv = 0;
+    free(log_pfad);
+    log_pfad = NULL;
     initialisiert = 0;
     return ERIC_OK;
 }
 
-/* The server is local, so the proxy is only kept and logged. */
+/* The server is local, so no proxy is needed; the call only answers OK. */
 EXPORT int EricSetProxy(int aktiv, const char *adresse, const char *port)
 {
-    if (aktiv && leer(adresse)) return ERIC_GLOBAL_UNGUELTIGER_PARAMETER;
-    free(proxy_adresse); free(proxy_port);
-    proxy_aktiv = aktiv;
-    proxy_adresse = kopie(adresse);
-    proxy_port = kopie(port);
-    if (ausfuehrlich) protokolliere("Proxy %s %s:%s", aktiv ? "an" : "aus", proxy_adresse, proxy_port);
+    (void)aktiv; (void)adresse; (void)port;
     return ERIC_OK;
 }
 
@@ -1112,7 +1044,7 @@ EXPORT int EricCreateCertificates(const char *pin, const char *pfad, const zerti
     eintrag_setzen(&e, "pinpruefwert", text);
     hex(verdeckt, 32, text);
     eintrag_setzen(&e, "schluessel", text);
-    eintrag_setzen(&e, "fehlversuche", "0");
+    eintrag_setzen(&e, "fehlversuch", "0");
     int ok = eintraege_schreiben(datei, &e, "Schluesseldatei (PIN-geschuetzt)");
     eintraege_frei(&e);
     free(datei);
@@ -1153,7 +1085,7 @@ EXPORT int EricCloseHandleToCertificate(uint32_t handle)
     return ERIC_OK;
 }
 
-/* PIN status: 0 no failed try, 2 a failed try, 3 the next wrong PIN blocks, 1 blocked. */
+/* PIN status: 0 no wrong PIN, 2 the last PIN entered was wrong. A key file never locks. */
 EXPORT int EricGetPinStatus(uint32_t handle, uint32_t *status, uint32_t schluesseltyp)
 {
     (void)schluesseltyp;
@@ -1162,12 +1094,9 @@ EXPORT int EricGetPinStatus(uint32_t handle, uint32_t *status, uint32_t schluess
     if (rc != ERIC_OK) return rc;
     eintraege e;
     if (!eintraege_lesen(datei, &e)) return ERIC_CRYPT_E_PSE_PATH;
-    int fehlversuche = atoi(eintrag(&e, "fehlversuche"));
+    int fehlversuch = !strcmp(eintrag(&e, "fehlversuch"), "1");
     eintraege_frei(&e);
-    if (status)
-        *status = fehlversuche >= MAX_FEHLVERSUCHE ? PIN_STATUS_GESPERRT
-                : fehlversuche == MAX_FEHLVERSUCHE - 1 ? PIN_STATUS_LETZTER_VERSUCH
-                : fehlversuche > 0 ? PIN_STATUS_FEHLVERSUCH : PIN_STATUS_OK;
+    if (status) *status = fehlversuch ? PIN_STATUS_FEHLVERSUCH : PIN_STATUS_OK;
     return ERIC_OK;
 }
 
@@ -1347,7 +1276,6 @@ EXPORT int EricCheckXML(const char *verfahren, const char *xml, char **validieru
         p_add(&p, zeilen.s);
     }
     free(zeilen.s);
-    if (ausfuehrlich) protokolliere("CheckXML %s: %d Fehler", verfahren, anzahl);
     ausgabe(validierung, p_fertig(&p));
     return anzahl ? ERIC_IO_READER_SCHEMA_VALIDIERUNGSFEHLER : ERIC_OK;
 }
@@ -1486,7 +1414,6 @@ static int einreichen(const char *xml, knoten *wurzel, knoten *th, char *ticket,
     free(datei);
     eintraege_frei(&info);
     if (!ok) return ERIC_GLOBAL_DATEI_NICHT_GEFUNDEN;
-    protokolliere("Datenlieferung angenommen, Transferticket %s", ticket);
     antwort_kopf(antwort, th, ticket, eingang, "0", "Die Daten wurden erfolgreich angenommen.");
     for (knoten *nb = kind(kind(wurzel, "DatenTeil"), "Nutzdatenblock"); nb; nb = nb->next)
         if (!strcmp(nb->lokal, "Nutzdatenblock")) antwort_block(antwort, nb, "0", "Nutzdaten angenommen.", NULL);
@@ -1615,7 +1542,6 @@ static int abholung(const char *xml, knoten *wurzel, knoten *th, char *ticket, p
         if (!strcmp(nb->lokal, "Nutzdatenblock")) antwort_block(antwort, nb, code, text, strcmp(code, "0") ? NULL : inhalt.s);
     p_add(antwort, "</DatenTeil>\n</Elster>\n");
     free(inhalt.s);
-    protokolliere("Datenabholung %s: %s %s", auftrag->lokal, code, text);
     return strcmp(code, "0") ? ERIC_GLOBAL_PRUEF_FEHLER : ERIC_OK;
 }
 
@@ -1635,8 +1561,8 @@ static char *rueckgabe_xml(int rc, const char *ticket, const char *pruefung)
     return p_fertig(&p);
 }
 
-/* Checks (ERIC_VALIDIERE) or sends (ERIC_SENDE) a transfer XML. Sending needs the certificate
-   handle and PIN; the server stand-in keeps filings and answers protocol requests. */
+/* Checks and sends (ERIC_SENDE, the only flag the callers pass) a transfer XML. Sending needs the
+   certificate handle and PIN; the server stand-in keeps filings and answers protocol requests. */
 EXPORT int EricBearbeiteVorgang(const char *xml, const char *datenartVersion, int flags, const void *druckParameter,
                                 const verschluesselungs_parameter *crypt, uint32_t *antwortLaenge,
                                 char **rueckgabe, char **serverantwort)
@@ -1644,11 +1570,7 @@ EXPORT int EricBearbeiteVorgang(const char *xml, const char *datenartVersion, in
     if (rueckgabe) *rueckgabe = NULL;
     if (serverantwort) *serverantwort = NULL;
     (void)druckParameter;
-    if (leer(xml) || leer(datenartVersion)) return ERIC_GLOBAL_UNGUELTIGER_PARAMETER;
-    int gesetzt = !!(flags & ERIC_VALIDIERE) + !!(flags & ERIC_SENDE) + !!(flags & ERIC_DRUCKE);
-    if (gesetzt > 1) return ERIC_GLOBAL_SEND_FLAG_MEHR_ALS_EINES;
-    if (gesetzt == 0) return ERIC_GLOBAL_UNGUELTIGER_PARAMETER;
-    if (flags & ERIC_DRUCKE) return ERIC_GLOBAL_DRUCK_FUER_VERFAHREN_NICHT_ERLAUBT;
+    if (leer(xml) || leer(datenartVersion) || flags != ERIC_SENDE) return ERIC_GLOBAL_UNGUELTIGER_PARAMETER;
     if (!initialisiert) return ERIC_GLOBAL_ILLEGAL_STATE;
 
     leser l;
@@ -1663,7 +1585,7 @@ EXPORT int EricBearbeiteVorgang(const char *xml, const char *datenartVersion, in
     if (rc == ERIC_IO_PARSE_FEHLER)
         p_printf(&zeilen, "Fehler: XML Document in Zeile %d Spalte %d: %s\n", l.fehlerzeile, l.fehlerspalte, l.fehler);
 
-    if (rc == ERIC_OK && (flags & ERIC_SENDE)) {
+    if (rc == ERIC_OK) {
         char *schluessel = NULL;
         if (!crypt) rc = ERIC_GLOBAL_VERSCHLUESSELUNGS_PARAMETER_NICHT_ANGEGEBEN;
         else rc = schluessel_mit_pin(crypt, &schluessel);
@@ -1672,7 +1594,6 @@ EXPORT int EricBearbeiteVorgang(const char *xml, const char *datenartVersion, in
             rc = !strcmp(verfahren, "ElsterDatenabholung") ? abholung(xml, wurzel, th, ticket, &antwort)
                                                             : einreichen(xml, wurzel, th, ticket, &antwort);
     }
-    protokolliere("BearbeiteVorgang %s %s Flags %d: %d", verfahren, datenartVersion, flags, rc);
     if (antwortLaenge) *antwortLaenge = (uint32_t)antwort.n;
     ausgabe(rueckgabe, rueckgabe_xml(rc, ticket, zeilen.s));
     ausgabe(serverantwort, p_fertig(&antwort));

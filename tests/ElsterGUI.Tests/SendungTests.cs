@@ -32,8 +32,9 @@ namespace ElsterGUI.Tests
             Assert.Equal(gesendet, log.gesendet);
         }
 
-        // Builds a return, opens a new key file with PIN 123456 and sends the return with the given PIN.
-        private static bool Sende(string pin, txElsterLogSent log, List<string> meldungen)
+        // Builds a return, opens a new key file with PIN 123456 and sends the return with each given PIN in
+        // turn; before each send the PIN status must let the send jobs ask for the PIN (not 1 or 3).
+        private static bool Sende(txElsterLogSent log, List<string> meldungen, params string[] pins)
         {
             string ordner = Path.Combine(Path.GetTempPath(), "sendung-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(ordner);
@@ -44,8 +45,14 @@ namespace ElsterGUI.Tests
                     new eric_zertifikat_parameter { version = 1, name = "Test", organisation = "Test", ort = "Ort", land = "DE", email = "test@example.org" }));
                 Assert.Equal(eric_fehlercode.ERIC_OK, eric.GetHandleToCertificate(out uint handle, out uint serial, ordner));
                 ElsterLStBesch.resultHandler = text => meldungen.Add(text);
-                bool gesendet = ElsterLStBesch.Sende(log, eric,
-                    new eric_verschluesselungs_parameter { version = 2, zertfikatHandle = handle, abrufCode = null, pin = pin });
+                bool gesendet = false;
+                foreach (string pin in pins)
+                {
+                    Assert.Equal(eric_fehlercode.ERIC_OK, eric.GetPinStatus(handle, out uint pinstatus, 0));
+                    Assert.DoesNotContain(pinstatus, new uint[] { 1, 3 });
+                    gesendet = ElsterLStBesch.Sende(log, eric,
+                        new eric_verschluesselungs_parameter { version = 2, zertfikatHandle = handle, abrufCode = null, pin = pin });
+                }
                 eric.CloseHandleToCertificate(handle);
                 return gesendet;
             }
@@ -62,7 +69,7 @@ namespace ElsterGUI.Tests
             var meldungen = new List<string>();
             txElsterLogSent log = AnmeldungTests.Anmeldung(AnmeldungTests.Proxy(0), new DateTime(2024, 3, 15), meldungen);
 
-            Assert.True(Sende("123456", log, meldungen));
+            Assert.True(Sende(log, meldungen, "123456"));
 
             Assert.Empty(meldungen);
             Assert.True(log.gesendet);
@@ -77,9 +84,9 @@ namespace ElsterGUI.Tests
             var meldungen = new List<string>();
             txElsterLogSent log = AnmeldungTests.Anmeldung(AnmeldungTests.Proxy(0), new DateTime(2024, 3, 15), meldungen);
 
-            Assert.False(Sende("654321", log, meldungen));
+            Assert.False(Sende(log, meldungen, "654321"));
             log.ElsterXml = log.ElsterXml.Replace("<Nutzdatenblock", "<Block").Replace("</Nutzdatenblock>", "</Block>");
-            Assert.False(Sende("123456", log, meldungen));
+            Assert.False(Sende(log, meldungen, "123456"));
 
             Assert.Equal("PIN falsch - Abbruch!", meldungen[0]);
             Assert.Contains("ERIC_IO_READER_SCHEMA_VALIDIERUNGSFEHLER", meldungen[1]);
@@ -87,6 +94,19 @@ namespace ElsterGUI.Tests
             Assert.False(log.gesendet);
             Assert.Null(log.TransferTicket);
             Assert.Null(log.ElsterXmlReceived);
+        }
+
+        [Fact]
+        public void RightPinStillSendsAfterTwoWrongPins()
+        {
+            var meldungen = new List<string>();
+            txElsterLogSent log = AnmeldungTests.Anmeldung(AnmeldungTests.Proxy(0), new DateTime(2024, 3, 15), meldungen);
+
+            Assert.True(Sende(log, meldungen, "654321", "111111", "123456"));
+
+            Assert.Equal(new[] { "PIN falsch - Abbruch!", "PIN falsch - Abbruch!" }, meldungen);
+            Assert.True(log.gesendet);
+            Assert.False(string.IsNullOrEmpty(log.TransferTicket));
         }
     }
 }
