@@ -9,8 +9,9 @@
  *  - checks of tax ids, tax numbers and tax office numbers, and a small table of tax offices;
  *  - a PIN-protected key file ("certificate"): create, open, PIN status, public key; a wrong PIN
  *    is refused each time, the key file has no retry counter and never locks;
- *  - the transfer header around a data part, and a check of the transfer XML that reports each
- *    fault as "Fehler: XML Document in Zeile N ...";
+ *  - the transfer header around a data part, and a check of the transfer XML (for a wage-tax
+ *    return also the recipient "F" and Anmeldungssteuern/Steuerfall) that reports each fault as
+ *    "Fehler: XML Document in Zeile N ...";
  *  - a plain stand-in of the tax authority's server inside EricBearbeiteVorgang: a filing that is
  *    sent is kept in the folder "Posteingang" under the log folder and answered with a transfer
  *    ticket computed from it; protocol requests (Anfrage, Abholung, Empfangsbestaetigung) are
