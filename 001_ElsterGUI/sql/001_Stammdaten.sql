@@ -10,8 +10,9 @@ BEGIN
     );
 END;
 
-IF NOT EXISTS (SELECT 1 FROM dbo.txLandeskuerzel)
-    INSERT INTO dbo.txLandeskuerzel (LKZ, Postalisch) VALUES (N'D', N'DEUTSCHLAND');
+-- DE: the country code the certificate job takes for Germany (besides NULL).
+IF NOT EXISTS (SELECT 1 FROM dbo.txLandeskuerzel WHERE LKZ = N'DE')
+    INSERT INTO dbo.txLandeskuerzel (LKZ, Postalisch) VALUES (N'DE', N'DEUTSCHLAND');
 
 IF OBJECT_ID(N'dbo.tblAnrede', N'U') IS NULL
 BEGIN
@@ -66,7 +67,8 @@ BEGIN
     );
 END;
 
--- Federal states: name, ELSTER code and state key (AGS); tblVerfahren.FKtblBundesland and tblPersonal.FKtblBundesland point here.
+-- Federal states: name, ELSTER code, state key (AGS) and the prefix of the tax number's ELSTER form;
+-- tblVerfahren.FKtblBundesland and tblPersonal.FKtblBundesland point here.
 IF OBJECT_ID(N'dbo.tblBundesland', N'U') IS NULL
 BEGIN
     CREATE TABLE dbo.tblBundesland (
@@ -74,9 +76,13 @@ BEGIN
         [Name] nvarchar(50) NOT NULL,
         [ElsterKuerzel] nvarchar(2) NOT NULL,
         [AGS] nvarchar(2) NOT NULL,
+        [SteuernummerPraefix] nvarchar(2) NULL,
         CONSTRAINT [PK_tblBundesland] PRIMARY KEY ([PK])
     );
 END;
+
+IF COL_LENGTH(N'dbo.tblBundesland', N'SteuernummerPraefix') IS NULL
+    ALTER TABLE dbo.tblBundesland ADD [SteuernummerPraefix] nvarchar(2) NULL;
 
 IF NOT EXISTS (SELECT 1 FROM dbo.tblBundesland)
     INSERT INTO dbo.tblBundesland (Name, ElsterKuerzel, AGS) VALUES
@@ -96,6 +102,18 @@ IF NOT EXISTS (SELECT 1 FROM dbo.tblBundesland)
         (N'Sachsen', N'SN', N'14'),
         (N'Sachsen-Anhalt', N'ST', N'15'),
         (N'Thüringen', N'TH', N'16');
+
+-- Prefix of the federal tax number format: the procedures put it before the digits of the proceeding's tax number
+-- (Bayern 143/815/08152 -> 914381508152). Run as its own statement, since the column may be new in this batch.
+EXEC sys.sp_executesql N'
+UPDATE b SET SteuernummerPraefix = p.Praefix
+FROM dbo.tblBundesland AS b
+INNER JOIN (VALUES
+    (N''SH'', N''21''), (N''HH'', N''22''), (N''NI'', N''23''), (N''HB'', N''24''), (N''NW'', N''5''), (N''HE'', N''26''),
+    (N''RP'', N''27''), (N''BW'', N''28''), (N''BY'', N''9''), (N''SL'', N''1''), (N''BE'', N''11''), (N''BB'', N''3''),
+    (N''MV'', N''4''), (N''SN'', N''3''), (N''ST'', N''3''), (N''TH'', N''4'')
+) AS p (ElsterKuerzel, Praefix) ON p.ElsterKuerzel = b.ElsterKuerzel
+WHERE b.SteuernummerPraefix IS NULL;';
 
 IF OBJECT_ID(N'dbo.tblVerfahren', N'U') IS NULL
 BEGIN

@@ -19,6 +19,10 @@ BEGIN
     );
 END;
 
+-- velvatroSystemTools.GetBackendVersion reads the highest step; step 1 is the state these scripts build.
+IF NOT EXISTS (SELECT 1 FROM dbo.sys_UpdateProtocol)
+    INSERT INTO dbo.sys_UpdateProtocol (Step) VALUES (1);
+
 IF OBJECT_ID(N'dbo.txReport', N'U') IS NULL
 BEGIN
     CREATE TABLE dbo.txReport (

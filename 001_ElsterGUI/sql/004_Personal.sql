@@ -1,16 +1,9 @@
--- Employees, their pay per payout, and the proceeding's tax number in ELSTER form
+-- Employees and their pay per payout
 -- Runs once as one batch through ElsterConfig.CheckAndUpdateDB (no GO); creates only what is missing.
 
--- The employer's tax number in the 13-digit ELSTER form; its first four digits are the tax office number (Bufa).
-IF OBJECT_ID(N'dbo.tblVerfahrenElster', N'U') IS NULL
-BEGIN
-    CREATE TABLE dbo.tblVerfahrenElster (
-        [FKtblVerfahren] uniqueidentifier NOT NULL,
-        [SteuernummerElster] nvarchar(13) NOT NULL,
-        CONSTRAINT [PK_tblVerfahrenElster] PRIMARY KEY ([FKtblVerfahren]),
-        CONSTRAINT [FK_tblVerfahrenElster_tblVerfahren] FOREIGN KEY ([FKtblVerfahren]) REFERENCES dbo.tblVerfahren ([PK]) ON DELETE CASCADE
-    );
-END;
+-- The procedures derive the ELSTER tax number from the proceeding's tax number and state; the table an older run made goes.
+IF OBJECT_ID(N'dbo.tblVerfahrenElster', N'U') IS NOT NULL
+    DROP TABLE dbo.tblVerfahrenElster;
 
 -- Employees of a proceeding; txElsterSentLStBs.tblPersonal_PK points here. FKtblBundesland is the state the certificate goes to (empty: the program looks it up in plz.csv).
 IF OBJECT_ID(N'dbo.tblPersonal', N'U') IS NULL

@@ -8,15 +8,15 @@ BEGIN
     SET NOCOUNT ON;
 
     SELECT
-        s.Name AS [SchuldnerName],
+        ISNULL(s.Name, N'') AS [SchuldnerName],
         s.[Straße] AS [SchuldnerStrasse],
         s.Ort AS [SchuldnerOrt],
         s.PLZ AS [SchuldnerPLZ],
         s.LKZ AS [SchuldnerLand],
         v.Steuernummer AS [SchuldnerSteuernummer],
-        ve.SteuernummerElster AS [SchuldnerSteuernummerElster],
-        fa.Name AS [FinanzamtName],
-        LEFT(ve.SteuernummerElster, 4) AS [FinanzamtBufa],
+        ste.SteuernummerElster AS [SchuldnerSteuernummerElster],
+        ISNULL(fa.Name, N'') AS [FinanzamtName],
+        LEFT(ste.SteuernummerElster, 4) AS [FinanzamtBufa],
         v.AZ AS [AZ],
         CAST(ISNULL(b.Steuerbrutto, 0) AS float) AS [Steuerbrutto],
         CAST(ISNULL(b.KirchensteuerAN + b.KirchensteuerEG, 0) AS float) AS [KiSt],
@@ -54,7 +54,7 @@ BEGIN
         p.Strasse AS [MitarbeiterStrasse],
         p.PLZ AS [MitarbeiterPLZ],
         p.Ort AS [MitarbeiterOrt],
-        p.Hausnummer AS [MitarbeiterHausnummer],
+        ISNULL(p.Hausnummer, N'') AS [MitarbeiterHausnummer],
         p.Land AS [MitarbeiterLand],
         p.KonfessionSplitting AS [MitarbeiterKonfessionSplitting],
         pb.AGS AS [MitarbeiterBundeslandAGS],
@@ -86,8 +86,11 @@ BEGIN
     INNER JOIN dbo.tblVerfahren AS v ON v.PK = p.FKtblVerfahren
     LEFT JOIN dbo.tblAdressen AS s ON s.PK = v.FKAdrSchuldner
     LEFT JOIN dbo.tblAdressen AS fa ON fa.PK = v.FKAdrFinanzamt
-    LEFT JOIN dbo.tblVerfahrenElster AS ve ON ve.FKtblVerfahren = v.PK
     LEFT JOIN dbo.tblBundesland AS vb ON vb.PK = v.FKtblBundesland
+    -- The employer's tax number in the form the jobs expect (12 digits, Hessen 13): the state's prefix followed by the
+    -- digits of the proceeding's tax number, e.g. Bayern 143/815/08152 -> 914381508152; '' without a tax number.
+    CROSS APPLY (SELECT ISNULL(ISNULL(vb.SteuernummerPraefix, N'') + NULLIF(REPLACE(REPLACE(REPLACE(REPLACE(
+        v.Steuernummer, N'/', N''), N' ', N''), N'-', N''), N'.', N''), N''), N'') AS SteuernummerElster) AS ste
     LEFT JOIN dbo.tblBundesland AS pb ON pb.PK = p.FKtblBundesland
     -- KmId of the newest certificate for this employee that was accepted (fehlercode 2) under the
     -- same test marker and tax year and has not been cancelled since; a row with one is a correction.

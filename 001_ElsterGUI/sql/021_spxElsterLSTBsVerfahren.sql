@@ -81,9 +81,9 @@ BEGIN
         s.PLZ AS [SchuldnerPLZ],
         s.Ort AS [SchuldnerOrt],
         fa.Name AS [FinanzamtName],
-        v.Steuernummer AS [SchuldnerSteuernummer],
-        ve.SteuernummerElster AS [SchuldnerSteuernummerElster],
-        LEFT(ve.SteuernummerElster, 4) AS [FinanzamtBufa],
+        v.SteuernummerVorIE AS [SchuldnerSteuernummer],
+        ste.SteuernummerElster AS [SchuldnerSteuernummerElster],
+        LEFT(ste.SteuernummerElster, 4) AS [FinanzamtBufa],
         v.AZ AS [Aktenzeichen],
         CAST(ISNULL(p.ID, 0) AS int) AS [MitarbeiterID],
         p.Nachname AS [MitarbeiterNachname],
@@ -172,8 +172,11 @@ BEGIN
     INNER JOIN dbo.tblVerfahren AS v ON v.PK = p.FKtblVerfahren
     LEFT JOIN dbo.tblAdressen AS s ON s.PK = v.FKAdrSchuldner
     LEFT JOIN dbo.tblAdressen AS fa ON fa.PK = v.FKAdrFinanzamt
-    LEFT JOIN dbo.tblVerfahrenElster AS ve ON ve.FKtblVerfahren = v.PK
     LEFT JOIN dbo.tblBundesland AS vb ON vb.PK = v.FKtblBundesland
+    -- The employer's tax number in the form the jobs expect (12 digits, Hessen 13): the state's prefix followed by the
+    -- digits of the proceeding's tax number before opening, e.g. Bayern 143/815/08152 -> 914381508152; '' without a tax number.
+    CROSS APPLY (SELECT ISNULL(ISNULL(vb.SteuernummerPraefix, N'') + NULLIF(REPLACE(REPLACE(REPLACE(REPLACE(
+        v.SteuernummerVorIE, N'/', N''), N' ', N''), N'-', N''), N'.', N''), N''), N'') AS SteuernummerElster) AS ste
     LEFT JOIN dbo.tblBundesland AS pb ON pb.PK = p.FKtblBundesland
     -- KmId of the newest certificate for this employee that was accepted (fehlercode 2) under the
     -- same test marker and tax year and has not been cancelled since; a row with one is a correction.

@@ -11,7 +11,7 @@ BEGIN
         s.Name AS [SchuldnerName],
         v.AZ AS [AZ],
         sl.kmID AS [kmId],
-        COALESCE(l.Steuernummer, ve.SteuernummerElster) AS [ElsterSteuernummer],
+        COALESCE(l.Steuernummer, ste.SteuernummerElster) AS [ElsterSteuernummer],
         sl.IdNr AS [SteuerID],
         sl.ElsterBundesland AS [ElsterBundesland],
         sl.eTin AS [eTIN],
@@ -23,7 +23,11 @@ BEGIN
     LEFT JOIN dbo.tbl_ausschuettung AS a ON a.PK = l.fkTblAus
     LEFT JOIN dbo.tblVerfahren AS v ON v.PK = COALESCE(l.fkTblVerfahren, a.FKtblVerfahren)
     LEFT JOIN dbo.tblAdressen AS s ON s.PK = v.FKAdrSchuldner
-    LEFT JOIN dbo.tblVerfahrenElster AS ve ON ve.FKtblVerfahren = v.PK
+    LEFT JOIN dbo.tblBundesland AS vb ON vb.PK = v.FKtblBundesland
+    -- The employer's tax number in the form the jobs expect (12 digits, Hessen 13): the state's prefix followed by the
+    -- digits of the proceeding's tax number, e.g. Bayern 143/815/08152 -> 914381508152; '' without a tax number.
+    CROSS APPLY (SELECT ISNULL(ISNULL(vb.SteuernummerPraefix, N'') + NULLIF(REPLACE(REPLACE(REPLACE(REPLACE(
+        v.Steuernummer, N'/', N''), N' ', N''), N'-', N''), N'.', N''), N''), N'') AS SteuernummerElster) AS ste
     WHERE sl.txElsterLogSent_FK = @pk
     ORDER BY sl.ElsterBundesland, sl.Name, sl.Vorname;
 END;

@@ -62,8 +62,8 @@ BEGIN
         CAST(ISNULL(a.datum, '19000101') AS datetime) AS [Steuerdatum],
         CAST(ISNULL(z.AnzahlMitarbeiter, 0) AS int) AS [AnzahlMitarbeiter],
         fa.Name AS [NameFinanzamt],
-        ve.SteuernummerElster AS [SchuldnerSteuernummerElster],
-        LEFT(ve.SteuernummerElster, 4) AS [FinanzamtBufa],
+        ste.SteuernummerElster AS [SchuldnerSteuernummerElster],
+        LEFT(ste.SteuernummerElster, 4) AS [FinanzamtBufa],
         vb.ElsterKuerzel AS [BundeslandElsterKuerzel]
     FROM dbo.tbl_ausschuettung AS a
     CROSS APPLY (
@@ -99,7 +99,10 @@ BEGIN
     LEFT JOIN dbo.tblAdressen AS s ON s.PK = v.FKAdrSchuldner
     LEFT JOIN dbo.tblAdressen AS vw ON vw.PK = v.FKAdrVerwalter
     LEFT JOIN dbo.tblAdressen AS fa ON fa.PK = v.FKAdrFinanzamt
-    LEFT JOIN dbo.tblVerfahrenElster AS ve ON ve.FKtblVerfahren = v.PK
     LEFT JOIN dbo.tblBundesland AS vb ON vb.PK = v.FKtblBundesland
+    -- The employer's tax number in the form the jobs expect (12 digits, Hessen 13): the state's prefix followed by the
+    -- digits of the proceeding's tax number, e.g. Bayern 143/815/08152 -> 914381508152; '' without a tax number.
+    CROSS APPLY (SELECT ISNULL(ISNULL(vb.SteuernummerPraefix, N'') + NULLIF(REPLACE(REPLACE(REPLACE(REPLACE(
+        v.Steuernummer, N'/', N''), N' ', N''), N'-', N''), N'.', N''), N''), N'') AS SteuernummerElster) AS ste
     WHERE a.PK = @pk;
 END;

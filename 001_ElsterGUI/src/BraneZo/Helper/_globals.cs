@@ -4,18 +4,18 @@ namespace BraneZo.Helper
     {
         // Die MD5-Werte der Skripte in sql\, erzeugt mit ElsterConfig.create_hashes
         public static string[] valid_hashes = {
-            "22-41-A3-4E-6B-0C-27-4F-D9-4D-F4-1B-56-8D-CE-97",	// 001_Stammdaten.sql
+            "37-69-40-A9-D3-C7-93-F5-DD-15-23-99-BC-EB-66-C7",	// 001_Stammdaten.sql
             "91-EB-6C-46-C2-9A-46-5A-1B-83-C1-1B-6C-17-B3-FA",	// 002_Sendeprotokoll.sql
-            "DD-05-D9-83-A9-00-0F-6A-09-08-E4-A3-30-18-80-EA",	// 003_Abrechnung.sql
-            "93-38-64-8B-C8-5F-16-D3-F0-90-3F-D6-9A-01-78-6B",	// 004_Personal.sql
+            "94-22-53-8F-8D-73-F8-8A-5C-5D-99-41-ED-39-3C-A8",	// 003_Abrechnung.sql
+            "56-75-2A-3F-24-DC-BC-1E-0F-2D-98-A1-44-12-79-40",	// 004_Personal.sql
             "A4-4F-EE-46-4D-56-E8-0E-95-A8-70-6C-94-F8-46-BD",	// 010_vefSchuldner.sql
             "16-04-44-7F-97-48-15-9B-FB-AE-C4-A4-90-73-84-30",	// 011_vwxElsterSendungen.sql
             "DA-E2-A3-56-B1-44-B9-CD-DD-C6-2A-C4-31-FB-FD-47",	// 012_vwxElsterGesendet.sql
             "C5-8F-05-B4-77-9C-A1-1B-D5-91-53-41-5C-03-EA-54",	// 013_vwxElsterErledigt.sql
-            "AE-3C-81-DC-95-4C-82-7D-FA-CC-82-15-67-5B-88-CB",	// 020_spxElsterLSTBs.sql
-            "CC-F1-6B-07-59-03-A0-23-F6-61-88-27-D8-FC-7C-0F",	// 021_spxElsterLSTBsVerfahren.sql
-            "A2-1E-CF-D0-FE-83-2D-C3-CE-01-F4-EB-0A-D7-E5-2C",	// 022_spxElsterLSTBsStorno.sql
-            "0A-88-1B-F7-23-B9-0D-EF-10-4D-32-58-A3-1A-4F-5C",	// 023_spxElsterAnmeldungen.sql
+            "8D-B0-C2-21-CD-EC-9A-18-E7-4D-D5-85-E8-02-21-32",	// 020_spxElsterLSTBs.sql
+            "B4-AC-D8-48-0C-91-D3-5A-BA-BD-AB-72-1B-B4-8C-81",	// 021_spxElsterLSTBsVerfahren.sql
+            "9C-5A-04-DC-A9-72-58-7D-6A-BF-C4-2D-91-75-32-48",	// 022_spxElsterLSTBsStorno.sql
+            "2D-C9-6F-C1-51-99-96-66-79-09-95-13-BA-2B-F6-6A",	// 023_spxElsterAnmeldungen.sql
         };
     }
 }
