@@ -626,12 +626,13 @@ namespace lanmevio.system.tools
                         {
                             // When "RID:" occurs later, only the part before it is compared, less
                             // the two characters in front of it. For example, "A12, RID:x" has
-                            // ptrRid 5 and compares against "A12".
+                            // ptrRid 5 and compares against "A12"; with one character in front
+                            // of it, the part compared is empty.
                             using (var dbp = new dbMainAbrechnungEntities(_defaultConnectionString))
                             {
                                 result = (from n in dbp.txAbrechnung
                                           join nd in dbp.txAbrechnungDetail on n.PK equals nd.FKtxAbrechnung
-                                          where n.pkanforderung == pkAnforderung && nd.pkrecord == pk && nd.morefields == morefields.Substring(0, ptrRid - 2)
+                                          where n.pkanforderung == pkAnforderung && nd.pkrecord == pk && nd.morefields == morefields.Substring(0, ptrRid < 2 ? 0 : ptrRid - 2)
                                           select nd).FirstOrDefault();
                                 viRCK = (result == null) ? null : result.pkrecord.ToString();
                             }
@@ -665,7 +666,7 @@ namespace lanmevio.system.tools
                 // Pk is written uppercase in braces ("B" format). The Berechnung element calls
                 // berechnung again, which is a second database round trip per record, on top of
                 // the one in the caller's filter.
-                return "<Record><PK>" + pk.ToString("B").ToUpper() + "</PK><Field id=\"" + getAPINFieldName() + "\">" + getAPIN() + "</Field><Berechnung>" + berechnung( request) + "</Berechnung></Record>";
+                return "<Record><PK>" + pk.ToString("B").ToUpper() + "</PK><Field id=\"" + getAPINFieldName() + "\">" + ReplaceCharsForXML(getAPIN()) + "</Field><Berechnung>" + berechnung( request) + "</Berechnung></Record>";
             }
         }
 

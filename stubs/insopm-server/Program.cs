@@ -39,8 +39,8 @@ namespace insopm.server
                         client.ReceiveTimeout = 30000;
                         string anforderung = LeseAnforderung(stream);
                         string antwort = Beantworte(anforderung);
-                        // One write, ASCII: SocketHandler keeps only the first chunk (256 bytes) and
-                        // decodes it as ASCII.
+                        // One write, ASCII: SocketHandler decodes the reply as ASCII and takes it as
+                        // complete when this connection is closed.
                         byte[] daten = Encoding.ASCII.GetBytes(antwort);
                         stream.Write(daten, 0, daten.Length);
                         Console.WriteLine("Anforderung: {0} Zeichen, Antwort: {1}", anforderung.Length, antwort);

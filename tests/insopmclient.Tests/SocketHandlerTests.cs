@@ -1,4 +1,10 @@
 using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using lanmevio.insopm;
 using Xunit;
 
@@ -37,6 +43,34 @@ namespace insopmclient.Tests
             Assert.True(ok);
             Assert.NotEqual("", antwort);
             Assert.False(antwort.StartsWith("11"));
+        }
+
+        [Fact]
+        public void Lange_Antwort_in_zwei_Teilen_kommt_ganz_an()
+        {
+            // Longer than one receive buffer (256 bytes) and written in two parts before the close.
+            string antwort = "11qwertzui " + new string('x', 300);
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Task server = Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    new StreamReader(stream).ReadLine();
+                    byte[] daten = Encoding.ASCII.GetBytes(antwort);
+                    stream.Write(daten, 0, 100);
+                    Thread.Sleep(300);
+                    stream.Write(daten, 100, daten.Length - 100);
+                }
+            });
+
+            bool ok = new SocketHandler("localhost", ((IPEndPoint)listener.LocalEndpoint).Port).send("10qwertzui<data></data>" + Environment.NewLine, out string erhalten);
+            server.Wait();
+            listener.Stop();
+
+            Assert.True(ok);
+            Assert.Equal(antwort, erhalten);
         }
 
         [Fact]

@@ -135,9 +135,7 @@ namespace lanmevio.insopm
                     titel = (tblVfh.tblAdressenVerwalter.Titel == null) ? "" : tblVfh.tblAdressenVerwalter.Titel.Trim();
                     vorname = (tblVfh.tblAdressenVerwalter.Vorname == null) ? "" : tblVfh.tblAdressenVerwalter.Vorname.Trim();
                     name = (tblVfh.tblAdressenVerwalter.Name == null) ? "" : tblVfh.tblAdressenVerwalter.Name.Trim();
-                    // Here only a missing country record falls back to "DEUTSCHLAND"; a null
-                    // postal value is copied as it is.
-                    _rechnLKZ = (tblVfh.tblAdressenVerwalter.txLandeskuerzel == null) ? "DEUTSCHLAND" : tblVfh.tblAdressenVerwalter.txLandeskuerzel.Postalisch;
+                    _rechnLKZ = (tblVfh.tblAdressenVerwalter.txLandeskuerzel == null || tblVfh.tblAdressenVerwalter.txLandeskuerzel.Postalisch == null) ? "DEUTSCHLAND" : tblVfh.tblAdressenVerwalter.txLandeskuerzel.Postalisch;
                     _rechnOrt = (tblVfh.tblAdressenVerwalter.Ort == null) ? "" : tblVfh.tblAdressenVerwalter.Ort.Trim();
                     _rechnStrasse = (tblVfh.tblAdressenVerwalter.Straße == null) ? "" : tblVfh.tblAdressenVerwalter.Straße.Trim();
                     _rechnPLZ = (tblVfh.tblAdressenVerwalter.PLZ == null) ? "" : tblVfh.tblAdressenVerwalter.PLZ;

@@ -98,7 +98,7 @@ namespace lanmevio.insopm
             SocketHandler ToSend = new SocketHandler(hostname, port);
             if (ToSend.send(TextToSend, out _data_received)) // onnect to the hostname
             {
-                // A reply that timed out stays empty and therefore fails this check.
+                // A reply that never arrived stays empty and therefore fails this check.
                 if (_data_received.StartsWith("11" + fragment)) // Sending was ok the hostname answered as expected 
                 {
                     return true;

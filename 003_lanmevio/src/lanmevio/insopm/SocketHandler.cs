@@ -118,7 +118,7 @@ namespace lanmevio.insopm {
                     // Receive the response from the remote device.
                     Receive(client);
                     // Up to 15 seconds for the reply; after a timeout, response may still be
-                    // empty.
+                    // empty or hold only the part received so far.
                     receiveDone.WaitOne(15000);
 
                     // Write the response to the console.
@@ -172,8 +172,8 @@ namespace lanmevio.insopm {
             }
 
             /// <summary>
-            /// Only the first chunk read is kept; no further receive is started, so replies longer
-            /// than 256 bytes are cut off.
+            /// Each chunk is added to the reply and the next receive is started; the reply is
+            /// complete when the server closes the connection.
             /// </summary>
             private static void ReceiveCallback(IAsyncResult ar) {
                 try {
@@ -195,8 +195,10 @@ namespace lanmevio.insopm {
                             response = state.sb.ToString();
                         }
 
-                        // An orderly close by the server (zero bytes) never sets the event, so the
-                        // caller waits for the full timeout.
+                        // Get the rest of the data.
+                        client.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReceiveCallback), state);
+                    } else {
+                        // Zero bytes: the server has closed, so the whole reply is there.
                         receiveDone.Set();
                     }
                 } catch (Exception e) {
