@@ -51,9 +51,9 @@ namespace ElsterGUI.Tests
         public void ValidationResultNamesEachFaultyLine()
         {
             string xml = "<a>\n  <b>1</b>\n  <c>x</c>\n</a>";
-            string fehler = "Fehler: XML Document in Zeile 2 Spalte 5: b ungueltig\nFehler: XML Document in Zeile 3 Spalte 5: c ungueltig";
+            string fehler = "Fehler: XML Document in Zeile 2 Spalte 5: b ungueltig\nFehler: XML Document in Zeile 3 Spalte 5: c ungueltig\nFehler: XML Document in Zeile 3 Spalte 8: c zu kurz";
 
-            Assert.Equal("Zeile 2:<b>1</b>\r\nZeile 3:<c>x</c>\r\n", Call("GetReadableValidationResult", fehler, xml));
+            Assert.Equal("Zeile 2:<b>1</b>\r\nZeile 3:<c>x</c>\r\nZeile 3:<c>x</c>\r\n", Call("GetReadableValidationResult", fehler, xml));
         }
 
         [Fact]

@@ -181,6 +181,22 @@ namespace ElsterGUI.Tests
         }
 
         [Fact]
+        public void CancellationStopsWithAMessageWhenTheDatabaseFails()
+        {
+            Konfiguration();
+            var meldungen = new List<string>();
+            ElsterLStBesch.resultHandler = text => meldungen.Add(text);
+            ElsterLStBesch.passwordHandler = (out string pin) => pin = ElsterKonstanten.SIGNATURE_PIN;
+            // No server listens on port 1; a short timeout lets the first query fail at once.
+            dbMainDevelopBraneZoEntities context = ElsterConfig.getDefaultContext();
+            context.Database.Connection.ConnectionString = "Data Source=localhost,1;Integrated Security=True;Connect Timeout=1";
+
+            ElsterLStBesch.ErstelleLStBStorno(new txElsterLogSent(), context);
+
+            Assert.StartsWith("Es ist ein Fehler aufgetreten - es wurde keine Stornomeldung erstellt!", Assert.Single(meldungen));
+        }
+
+        [Fact]
         public void ProtocolsOfASentFilingAreFetchedAndDecoded()
         {
             ElsterConfig config = Konfiguration();
@@ -212,7 +228,7 @@ namespace ElsterGUI.Tests
             Assert.Single(meldungen);
             Assert.True(log.erledigt);
             Assert.Contains("<TransferTicket>" + log.TransferTicket + "</TransferTicket>", log.ElsterXMLProtokoll);
-            Assert.True(File.Exists(datei));
+            Assert.Equal(log.ElsterXMLProtokoll, File.ReadAllText(datei));
             File.Delete(datei);
         }
     }

@@ -6,22 +6,25 @@ namespace ElsterGUI.Tests
 {
     public class PersonAdresseTests
     {
-        [Fact]
-        public void EtinDropsTitleAndTransformsUmlauts()
+        [Theory]
+        // "Dr. Schäfer" -> "YAEFER" -> YFR + E; "Jörg" -> "JOERG" -> JRG + E; 15.03.1980 -> 80C15; check letter G.
+        [InlineData("Dr. Schäfer", "Jörg", "YFREJRGE80C15G")]
+        // Short names are filled up with X; the X in an odd place counts 25 for the check letter.
+        [InlineData("Li", "Max", "LIXXMXAX80C15H")]
+        public void EtinDropsTitleAndTransformsUmlauts(string name, string vorname, string etin)
         {
-            // "Dr. Schäfer" -> "YAEFER" -> YFR + E; "Jörg" -> "JOERG" -> JRG + E; 15.03.1980 -> 80C15; check letter G.
             Person person = new Person
             {
                 Geburtsdatum = "19800315",
                 Familienname = new PersonFamilienname
                 {
-                    Items = new object[] { "Dr. Schäfer", "Jörg" },
+                    Items = new object[] { name, vorname },
                     ItemsElementName = new[] { ItemsChoiceType.Name, ItemsChoiceType.Vorname },
                     Titel = "Dr."
                 }
             };
 
-            Assert.Equal("YFREJRGE80C15G", person.ETIN());
+            Assert.Equal(etin, person.ETIN());
         }
 
         [Theory]

@@ -27,9 +27,15 @@ namespace ElsterGUI
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            // Typed text goes through new Uri, so an entry without a scheme throws instead of
+            // Typed text must be an absolute address; anything else is reported instead of
             // navigating.
-            webBrowser.Navigate(new Uri(adressbox.Text.ToString()));
+            Uri ziel;
+            if (!Uri.TryCreate(adressbox.Text, UriKind.Absolute, out ziel))
+            {
+                MessageBox.Show("Bitte eine vollständige Adresse mit http:// oder https:// eingeben!");
+                return;
+            }
+            webBrowser.Navigate(ziel);
             adress.Content = adressbox.Text;
 
         }
@@ -52,14 +58,16 @@ namespace ElsterGUI
 
         private void Button_Click_4(object sender, RoutedEventArgs e)
         {
-            // GoBack throws when there is no page in the history; nothing here checks CanGoBack.
-            webBrowser.GoBack();
+            // GoBack throws when there is no page in the history.
+            if (webBrowser.CanGoBack)
+                webBrowser.GoBack();
         }
 
         private void Bvor_Click(object sender, RoutedEventArgs e)
         {
             // GoForward likewise requires a forward entry in the history.
-            webBrowser.GoForward();
+            if (webBrowser.CanGoForward)
+                webBrowser.GoForward();
         }
 
         private void webBrowser_Loaded(object sender, RoutedEventArgs e)

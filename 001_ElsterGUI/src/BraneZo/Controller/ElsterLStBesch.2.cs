@@ -1059,7 +1059,6 @@ namespace BraneZo.Controller
                                 sd.jahr = mitarbeiterdatum.L30KalenderjahrBeginnVersorgungsbezug;
                                 ErmStVBezMKalJahr[] f = new ErmStVBezMKalJahr[] { sd };
                                 bsgrund.ErmStVBezMKalJahr = f;
-                                bsgrund.ErmStBetrMKalJahrSpecified = true;
                             }
                             if (mitarbeiterdatum.L10ArbeitslohnErmaessigt > 0)
                             {
@@ -1367,6 +1366,12 @@ namespace BraneZo.Controller
                         {
                             elster_protokoll.einschraenkung = vault.VonMitarbeiter + "-" + vault.BisMitarbeiter;
                         }
+                        if (ret != eric_fehlercode.ERIC_OK)
+                        {
+                            resultHandler($"Fehler im ERIC-Modul beim Erstellen des Transferheaders Fehlernummer: {ret} Fehlertext:{raw}\nEs wurde keine Meldung erzeugt!");
+                            Eric.CloseEric();
+                            return;
+                        }
                         ErrorLogger.GetErrorLogger().logInfoKurz("CheckXML");
                         bool haserror = false;
                         ret =
@@ -1426,6 +1431,7 @@ namespace BraneZo.Controller
                                 break;
                             default:
                                 resultHandler($"Unbekannter Fehler im ERIC-Modul Fehlernummer: {ret} Fehlertext:{raw}");
+                                elster_protokoll.ErrCode = 109;
                                 break;
                         }
 

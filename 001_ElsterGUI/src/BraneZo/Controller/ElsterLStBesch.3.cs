@@ -61,8 +61,7 @@ namespace BraneZo.Controller
             try
             {
                 // An existing cancellation that is neither done nor sent does not block this one,
-                // so another log entry is added. Errors in this check are swallowed, and creation
-                // goes on.
+                // so another log entry is added. An error in this check stops the creation.
                 txElsterLogSent vorhandenesStorno = context.txElsterLogSent
                     .Where(log => log.fk_log_storno == sendungsprotokoll.PK)
                     .FirstOrDefault();
@@ -80,8 +79,11 @@ namespace BraneZo.Controller
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                resultHandler.Invoke("Es ist ein Fehler aufgetreten - es wurde keine Stornomeldung erstellt!\n" + ex.Message);
+                Eric.CloseEric();
+                return;
             }
 
             List<spxElsterLSTBsStornoProxy> data = null;
@@ -94,6 +96,9 @@ namespace BraneZo.Controller
             catch (Exception ex)
             {
                 var message = ex.Message;
+                resultHandler.Invoke("Es ist ein Fehler aufgetreten - es wurde keine Stornomeldung erstellt!\n" + message);
+                Eric.CloseEric();
+                return;
             }
 
             List<StornierungCType> datenlieferant = null;
@@ -116,15 +121,13 @@ namespace BraneZo.Controller
             var nutzbDTBlock = new List<Nutzdatenblock>();
 
 
-            // If the query threw, data is still null and this loop throws a
-            // NullReferenceException. If data is empty, no block is built and an empty DatenTeil
-            // is validated and logged.
+            // If data is empty, no block is built and an empty DatenTeil is validated and logged.
             foreach (spxElsterLSTBsStornoProxy dataRec in data)
             {
                 // Rows are grouped into blocks only by changes of ElsterBundesland, so the query
                 // must return rows sorted by state. Otherwise one state gets several blocks, each
                 // with its own ticket number.
-                if (curBundesland != dataRec.ElsterBundesland)
+                if (curBundesland != dataRec.ElsterBundesland?.Trim())
                 {
                     // A block for the previous state is closed only when a new state starts. The
                     // last state is closed after the loop.
@@ -150,8 +153,8 @@ namespace BraneZo.Controller
                         nutzbDTBlock.Add(nutzb);
                     }
                     datenlieferant = new List<StornierungCType>();
-                    // The raw value is compared above while the trimmed value is stored, so padded
-                    // values start a new block on every row.
+                    // The trimmed value is stored and compared above, so padded values of one
+                    // state stay in one block.
                     curBundesland = dataRec.ElsterBundesland?.Trim();
 
                     if (curBundesland == null)
@@ -285,18 +288,22 @@ namespace BraneZo.Controller
             sNutzbDT_Blatt = sNutzbDT_Blatt.Replace("<DatenTeil xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">",
                 "<DatenTeil>");
 
-            // The return value of CreateTH is overwritten by CheckXML, so a CreateTH failure shows
-            // up only through CheckXML's result on sNutzbDT_BLOCK.
             ret = eric.CreateTH(sNutzbDT_Blatt, "ElsterLohn", "LStB", "send-Auth"
                 , config.Testmarker ? "220000000" : null, BraneZo.Helper.ElsterKonstanten.HERSTELLER_ID
                 , config.DatenuebermittlerName + ";" + config.DatenuebermittlerEmail
                 , BraneZo.Helper.ElsterKonstanten.PRODUCT_VERSION_FRONTEND, publicKey
                 , out sNutzbDT_BLOCK, out string validationresultCreate);
+            if (ret != eric_fehlercode.ERIC_OK)
+            {
+                resultHandler.Invoke("Fehler im ERIC-Modul beim Erstellen des Transferheaders Fehlernummer: " + ret + " Fehlertext:" + validationresultCreate + "\nEs wurde keine Stornomeldung erstellt!");
+                Eric.CloseEric();
+                return;
+            }
 
             ret = eric.CheckXML("ElsterLohn", sNutzbDT_BLOCK, out string validationresultXMLСheck);
 
-            // Error codes not listed here leave ErrCode unset and ElsterXml empty, but the log
-            // entry is still saved.
+            // Error codes not listed here are reported and saved with ErrCode 109 and without
+            // ElsterXml, like the two unknown-error codes.
             switch (ret)
             {
                 case eric_fehlercode.ERIC_OK:
@@ -335,6 +342,11 @@ namespace BraneZo.Controller
 
                     logValuesDT.ElsterXml = sNutzbDT_BLOCK;
                     logValuesDT.ErrCode = 100;
+                    break;
+
+                default:
+                    resultHandler.Invoke("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + ret + " Fehlertext:" + validationresultXMLСheck);
+                    logValuesDT.ErrCode = 109;
                     break;
             }
 

@@ -412,11 +412,11 @@ namespace BraneZo.Controller
                     // For Portugal, a postal code that is not 8 characters long is completed from
                     // the town field. The first three characters of the town must be digits and
                     // become the code suffix, as in "1000" plus "-123". The town then starts at
-                    // character 5, which skips one separator. A town shorter than 3 characters, or
+                    // character 5, which skips one separator. A town shorter than 4 characters, or
                     // one not starting with 3 digits, stops the run.
                     if (spxElsterLStBsProxy2.MitarbeiterLand == "P" && spxElsterLStBsProxy2.MitarbeiterPLZ.Length != 8)
                     {
-                        if (spxElsterLStBsProxy2.MitarbeiterOrt.Length < 3)
+                        if (spxElsterLStBsProxy2.MitarbeiterOrt.Length < 4)
                         {
                             resultHandler("Mitarbeiter " + spxElsterLStBsProxy2.MitarbeiterPersonalnummer + " Ungültige PLZ (Portugal)!");
                             return;
@@ -804,8 +804,14 @@ namespace BraneZo.Controller
                 string text8;
                 string text9;
                 eric_fehlercode eRIC_FEHLERCODE = eric.CreateTH(text7, "ElsterLohn", "LStB", "send-Auth", elsterConfig.Testmarker ? "220000000" : null, ElsterKonstanten.HERSTELLER_ID, elsterConfig.DatenuebermittlerName + ";" + elsterConfig.DatenuebermittlerEmail, ElsterKonstanten.PRODUCT_VERSION_FRONTEND, pOZpublicKey, out text8, out text9);
+                if (eRIC_FEHLERCODE != eric_fehlercode.ERIC_OK)
+                {
+                    resultHandler("Fehler im ERIC-Modul beim Erstellen des Transferheaders Fehlernummer: " + eRIC_FEHLERCODE.ToString() + " Fehlertext:" + text9 + "\nEs wurde keine Meldung erzeugt!");
+                    Eric.CloseEric();
+                    return;
+                }
                 // The transfer header is checked against the schema, and the outcome decides the
-                // log error code. The result of `CreateTH` is overwritten without being inspected.
+                // log error code.
                 eRIC_FEHLERCODE = eric.CheckXML("ElsterLohn", text8, out text9);
                 switch (eRIC_FEHLERCODE)
                 {
@@ -815,11 +821,11 @@ namespace BraneZo.Controller
                         break;
                     case eric_fehlercode.ERIC_GLOBAL_UNKNOWN_PARAMETER_ERROR:
                         txElsterLogSent.ErrCode = new int?(109);
-                        stringBuilder.Append("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eric_fehlercode.ERIC_GLOBAL_UNKNOWN_PARAMETER_ERROR.ToString());
+                        resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eric_fehlercode.ERIC_GLOBAL_UNKNOWN_PARAMETER_ERROR.ToString());
                         break;
                     case eric_fehlercode.ERIC_GLOBAL_FUNKTION_NICHT_UNTERSTUETZT:
                         txElsterLogSent.ErrCode = new int?(109);
-                        stringBuilder.Append("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eric_fehlercode.ERIC_GLOBAL_FUNKTION_NICHT_UNTERSTUETZT.ToString());
+                        resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eric_fehlercode.ERIC_GLOBAL_FUNKTION_NICHT_UNTERSTUETZT.ToString());
                         break;
                     // When schema validation fails, the generated XML is written to a dump file
                     // named after the current day, replacing any earlier dump from that day. In
@@ -844,10 +850,11 @@ namespace BraneZo.Controller
                         txElsterLogSent.ErrCode = new int?(100);
                         break;
                     }
-                    // Any other ERiC error is reported to the user, but the log row is still saved
-                    // without an XML or an error code.
+                    // Any other ERiC error is reported to the user, and the log row is saved with
+                    // error code 109 like the two unknown-error codes above, without an XML.
                     default:
                         resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eRIC_FEHLERCODE.ToString() + " Fehlertext:" + text9);
+                        txElsterLogSent.ErrCode = new int?(109);
                         break;
                 }
             }
@@ -885,6 +892,7 @@ namespace BraneZo.Controller
                     }
                     ErrorLogger.GetErrorLogger().logUnexpectedException(ex2, message2);
                 }
+                throw;
             }
         }
     }

@@ -631,9 +631,8 @@ namespace BraneZo.Controller
                                 out datenabruf_cert,
                                 out msg);
 
-                            // This call overwrites ergebnisbody but not the decoded protocol in
-                            // the record; msg, however, is overwritten by the confirmation
-                            // response before it is written to the file below.
+                            // This call overwrites ergebnisbody and msg but not the decoded
+                            // protocol in the record, which is what the file below receives.
                             fehler = eric.BearbeiteVorgang(datenabruf_cert, fachschema, flags, druckparameter, chiffrierparameter, lengthPtr, out msg, out ergebnisbody);
                             if (fehler != eric_fehlercode.ERIC_OK)
                             {
@@ -663,7 +662,7 @@ namespace BraneZo.Controller
                 {
                     System.IO.File.Delete(zitrepPath);
                 }
-                writeXMLStringToFile(msg, zitrepPath, "UTF-8");
+                writeXMLStringToFile(sendungsprotokoll.ElsterXMLProtokoll, zitrepPath, "UTF-8");
             }
             // Stays null when processing did not return ERIC_OK, so callers must handle a missing
             // protocol file.

@@ -47,6 +47,8 @@ namespace BraneZo.Controller {
             string zeilennr_string = "";
 
             int zeile_aktuell = 0;
+            // The last line read stays here, so a second error on the same line shows it too.
+            string zeilestring = "";
 
             string fehler_match_string = @"Fehler: XML Document in Zeile";
 
@@ -79,8 +81,6 @@ namespace BraneZo.Controller {
                         //An dieser Stelle wird die Fehlermeldung vielleicht mehrzeilig sein...
                     }
 
-
-                    string zeilestring = "";
                     // sr2 is only read forward, so this relies on the error lines arriving in
                     // ascending order; a lower number than one already reached finds zeile_aktuell
                     // past it and adds nothing.

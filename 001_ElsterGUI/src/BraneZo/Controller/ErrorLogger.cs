@@ -13,6 +13,8 @@ namespace BraneZo.Controller
         {
             logPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
                 + "\\BraneZo\\error.log";
+            // The folder is missing before the first run; StreamWriter creates only the file.
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(logPath));
         }
 
         public static ErrorLogger GetErrorLogger()
@@ -27,8 +29,7 @@ namespace BraneZo.Controller
 
         public void logUnexpectedException(System.Exception e)
         {
-            // Append mode: the file is created if absent but the BraneZo folder is not, so a
-            // missing folder makes this constructor throw.
+            // Append mode: the file is created if absent; the folder is created with the logger.
             System.IO.StreamWriter sw = new System.IO.StreamWriter(logPath, true);
             sw.WriteLine("** {0} {1}",
                                 System.DateTime.Now.ToLongDateString(),

@@ -295,14 +295,14 @@ namespace BraneZo.Elster
         {
             _currentConfigPath = path;
             XDocument doc = null;
-            try { doc = XDocument.Load(path); } catch (Exception e) { ErrorLogger.GetErrorLogger().logUnexpectedException(e); }
+            try { doc = XDocument.Load(path); } catch (Exception e) { ErrorLogger.GetErrorLogger().logUnexpectedException(e); throw; }
 
             try
             {
                 XElement eElster = doc.Element("Konfiguration");
                 XElement e = eElster.Element("Proxy");
                 _proxyAddress = GetElementValue(e.Element("Address"));
-                _proxyPort = Convert.ToInt16(GetElementValue(e.Element("Port")));
+                _proxyPort = Convert.ToInt32(GetElementValue(e.Element("Port")));
                 _proxyEnabled = (e.FirstAttribute.Value.ToLower() == "true") ? true : false;
 
                 e = eElster.Element("DatabaseConnection");
@@ -644,7 +644,7 @@ namespace BraneZo.Elster
             int count = 0;
             try
             {
-                ElsterGUI.Model.dbMainDevelopBraneZoEntities db = ElsterConfig.getDefaultContext();
+                using ElsterGUI.Model.dbMainDevelopBraneZoEntities db = ElsterConfig.getDefaultContext();
                 if (db.Database.Exists())
                 {
                     string path = ElsterConfig.getInstallSQLPath() + @"\sql";
@@ -652,6 +652,12 @@ namespace BraneZo.Elster
                     foreach (var fileName in files)
                     {
                         String sql = File.ReadAllText(fileName);
+                        // Wie in CheckAndUpdateDB läuft nur ein Skript, dessen MD5 in valid_hashes steht.
+                        if (!_globals.valid_hashes.Contains(velvatroSystemTools.GetMD5Hash(sql)))
+                        {
+                            File.Move(fileName, fileName + "_invalid_hash");
+                            continue;
+                        }
                         try
                         {
                             db.Database.ExecuteSqlCommand(sql);
@@ -683,7 +689,7 @@ namespace BraneZo.Elster
             int count = 0;
             try
             {
-                ElsterGUI.Model.dbMainDevelopBraneZoEntities db = ElsterConfig.getDefaultContext();
+                using ElsterGUI.Model.dbMainDevelopBraneZoEntities db = ElsterConfig.getDefaultContext();
                 if (db.Database.Exists())
                 {
                     string path = ElsterConfig.getInstallSQLPath() + @"\sql";

@@ -193,13 +193,13 @@ public class Person {
                 rueckWert = 22;
                 break;
             case "X":
-                rueckWert = 23;
+                rueckWert = 25;
                 break;
             case "Y":
                 rueckWert = 24;
                 break;
             case "Z":
-                rueckWert = 25;
+                rueckWert = 23;
                 break;
             default:
                 rueckWert = 0;
