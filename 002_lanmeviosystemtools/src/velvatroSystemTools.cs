@@ -120,10 +120,10 @@ namespace lanmevio.system.tools
             // Only records for which berechnung returns non-zero are written. The Berechnung
             // element in the output is therefore expected to read 1, unless the data changes
             // between the two calls.
-            foreach ( object o in  db.Database.SqlQuery(typeof(AccountingRecordRAW) ,sql))
+            foreach ( AccountingRecordRAW o in  db.Database.SqlQuery(typeof(AccountingRecordRAW) ,sql))
             {
-                if ( ((AccountingRecordRAW)o).berechnung( request ) != 0 )
-                    xml += ((AccountingRecordRAW)o).GetRecordAsXML( request);
+                if ( o.berechnung( request ) != 0 )
+                    xml += o.GetRecordAsXML( request);
             }
             return xml;
         }
@@ -150,11 +150,9 @@ namespace lanmevio.system.tools
         /// <param name="o"></param>
         public void addObjectToDatabase( object o )
         {
-            Type tp = o.GetType();
-
             // The set is chosen from the runtime type, so o must be an entity type of this model.
             // Saving happens immediately.
-            db.Set(tp).Add(o);
+            db.Set(o.GetType()).Add(o);
             db.SaveChanges();
         }
         /// <summary>
@@ -452,7 +450,7 @@ namespace lanmevio.system.tools
         ///  Ersetzt XML-String mit Ersatzzeichen &amp; = xxxundxxx, &lt; &gt; = -, ' = ´, " = `
         /// </summary>
         /// <param name="s"></param>
-        /// <param name="maxLength"> LÄnge des Strings der zurückgeliefert wird.</param>
+        /// <param name="maxLength"> Länge des Strings der zurückgeliefert wird.</param>
         /// <returns></returns>
         public static string ReplaceCharsForXML(string s, int maxLength)
         {
@@ -478,7 +476,7 @@ namespace lanmevio.system.tools
             {
                 for (int i = 0; i < s.Length; i++)
                 {
-                    switch (s.ElementAt(i))
+                    switch (s[i])
                     {
                         case '&':
                             result += "xxxundxxx";
@@ -494,7 +492,7 @@ namespace lanmevio.system.tools
                             result += "`";
                             break;
                         default:
-                            result += s.ElementAt(i).ToString();
+                            result += s[i].ToString();
                             break;
                     }
 
@@ -658,7 +656,7 @@ namespace lanmevio.system.tools
                    
                 }
 
-                // Rückgäbe, äber success oder nicht
+                // Rückgabe, ob success oder nicht
                 return (viRCK != null && viRCK != "") ? 0 : 1;
             }
             public string GetRecordAsXML( Guid request)
