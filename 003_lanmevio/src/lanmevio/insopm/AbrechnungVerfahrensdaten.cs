@@ -23,7 +23,7 @@ namespace lanmevio.insopm
         private int _menge;
         private RechnungsTypEnum _rechnungsTyp;
 
-        public lanmevio.insopm.RechnungsTypEnum RechnungsTyp
+        public RechnungsTypEnum RechnungsTyp
         {
             get { return _rechnungsTyp; }
             set { _rechnungsTyp = value; }
@@ -83,7 +83,7 @@ namespace lanmevio.insopm
 
         public string BackendVersion
         {
-            get { return lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().GetBackendVersion(); }
+            get { return velvatroSystemTools.GetVelvaTroTools().GetBackendVersion(); }
         }
 
         public string AppVersion
@@ -123,7 +123,7 @@ namespace lanmevio.insopm
             }
 
             // Ansonsten holen wir alle daten aus der Datenbank
-            tblVerfahren tblVfh = lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().GetVerfahren(verfahrenAZ);
+            tblVerfahren tblVfh = velvatroSystemTools.GetVelvaTroTools().GetVerfahren(verfahrenAZ);
 
             // lets find the right address of the bill!
             switch ((RechnungsTypEnum)tblVfh.RechnungTyp)

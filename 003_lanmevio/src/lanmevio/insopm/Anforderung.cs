@@ -53,7 +53,7 @@ namespace lanmevio.insopm
         }
 
         /// <summary>
-        /// Beschreibung Report(QueryBeschreibung, Datasecitonbeschr)
+        /// Beschreibung Report(QueryBeschreibung, Datasectionbeschr)
         /// </summary>
         public string Bemerkung
         {
@@ -99,7 +99,7 @@ namespace lanmevio.insopm
         {
             this._anforderungGUID = anforderungguid;
             this._anforderungtyp = anforderungtyp;
-            var report = default(txReport);
+            txReport report = null;
             // Audit, Elster, sonstiges and any other type load nothing, so Name and Bemerkung stay
             // null and Preis stays 0.
             switch (anforderungtyp)

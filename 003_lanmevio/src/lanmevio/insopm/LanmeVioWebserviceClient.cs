@@ -15,7 +15,7 @@ namespace lanmevio.insopm
         private AbrechnungVerfahrensdaten _abrechnungsdaten = null;
         private Anforderung _anforderung = null;
         private string _datasourceAsSQL = null;
-        private System.Collections.Generic.List<lanmevio.system.tools.velvatroSystemTools.AccountingRecordRAW> _accountingDataAsList = null;
+        private System.Collections.Generic.List<velvatroSystemTools.AccountingRecordRAW> _accountingDataAsList = null;
         private string _data_received = "";
 
         public string Answer
@@ -70,7 +70,7 @@ namespace lanmevio.insopm
         // Sendet Anforderung an den Webservice.
         // Liefert true wenn Webservice ordnungsgemäß geantwortet hat
         // Liefert false wenn Webservice nicht ordnungsgemäß geantwortet hat. Details sind in Variable "_data_received" gespeichert
-        // Hanlding von Exceptions im aufrufenden Programm
+        // Handling von Exceptions im aufrufenden Programm
         public bool send()
         {
             // The SQL source is required here even though getXML could fall back to the list.
@@ -78,25 +78,25 @@ namespace lanmevio.insopm
             if (_anforderung == null) throw new ArgumentNullException("Anforderung");
             if (_datasourceAsSQL == null) throw new ArgumentNullException("Datenquelle(SQL)");
 
-            string fragment = lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.WebservicePrefix);
+            string fragment = velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.WebservicePrefix);
             // The prefix is created once and kept in global settings, so all later requests reuse
             // the same 8 characters.
             if (fragment == "")
             {
                 // it's the first call then create a new fragment and store it in the global settings table. 
                 fragment = velvatroSystemTools.GenerateRandomString(8);
-                lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().SetGlobalValue(velvatroSystemTools.EnumGlobalKeys.WebservicePrefix, fragment);
+                velvatroSystemTools.GetVelvaTroTools().SetGlobalValue(velvatroSystemTools.EnumGlobalKeys.WebservicePrefix, fragment);
             }
 
             // data to send:
             string TextToSend = "10" + fragment + getXML();
 
-            string hostname = lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkWSServiceRemoteHost);
+            string hostname = velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkWSServiceRemoteHost);
             // Convert.ToInt32 throws if the stored port is not numeric; send leaves exceptions to
             // the caller.
-            int port = Convert.ToInt32(lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkWSServiceRemotePort));
-            SocketHandler ToSend = new SocketHandler(hostname, port);
-            if (ToSend.send(TextToSend, out _data_received)) // onnect to the hostname
+            int port = Convert.ToInt32(velvatroSystemTools.GetVelvaTroTools().GetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkWSServiceRemotePort));
+            SocketHandler socketHandler = new SocketHandler(hostname, port);
+            if (socketHandler.send(TextToSend, out _data_received)) // connect to the hostname
             {
                 // A reply that never arrived stays empty and therefore fails this check.
                 if (_data_received.StartsWith("11" + fragment)) // Sending was ok the hostname answered as expected 
@@ -109,7 +109,7 @@ namespace lanmevio.insopm
                 }
 
             }
-            else // Error. Details storedn in _data_received 
+            else // Error. Details stored in _data_received 
             {
                 return false;
             }
@@ -121,7 +121,7 @@ namespace lanmevio.insopm
         {
             // Loads the accounting record for this request from the same SQL source, then fills it
             // in from the request and case data.
-            lanmevio.system.data.txAbrechnung dbAcc = lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().getAccountingData(_datasourceAsSQL, _anforderung.AnforderungGUID);
+            txAbrechnung dbAcc = velvatroSystemTools.GetVelvaTroTools().getAccountingData(_datasourceAsSQL, _anforderung.AnforderungGUID);
 
             dbAcc.erstellt = _anforderung.Erstellt;
             dbAcc.FKtblVerfahren = _abrechnungsdaten.VerfahrensGUID;
@@ -135,7 +135,7 @@ namespace lanmevio.insopm
             // of the billing type.
             dbAcc.rechnungstyp = _abrechnungsdaten.RechnungsTyp.ToString();
 
-            lanmevio.system.tools.velvatroSystemTools.GetVelvaTroTools().addObjectToDatabase(dbAcc);
+            velvatroSystemTools.GetVelvaTroTools().addObjectToDatabase(dbAcc);
         }
 
         // getters / setters
@@ -157,7 +157,7 @@ namespace lanmevio.insopm
             set { _datasourceAsSQL = value; }
         }
 
-        public System.Collections.Generic.List<lanmevio.system.tools.velvatroSystemTools.AccountingRecordRAW> AccountingDataAsList
+        public System.Collections.Generic.List<velvatroSystemTools.AccountingRecordRAW> AccountingDataAsList
         {
             get { return _accountingDataAsList; }
             set { _accountingDataAsList = value; }
