@@ -25,28 +25,27 @@ namespace BraneZo.XmlDefs.Helper
             if (TrennStrasse.Count() == 1) TrennStrasse = strasse.Split('.');
             if (TrennStrasse.Count() > 0)
             {
-                int RichPartsLenght = 0;
-                string RichParts = TrennStrasse.Last();
-                foreach (char t in RichParts.ToCharArray())
+                int ziffernAnzahl = 0;
+                string letzterTeil = TrennStrasse.Last();
+                foreach (char t in letzterTeil.ToCharArray())
                 {
-                    if (Char.IsDigit(t)) RichPartsLenght++;
+                    if (Char.IsDigit(t)) ziffernAnzahl++;
                     else break;
                 }
 
                 // The last token does not start with a digit. With more than two tokens, the
                 // second-to-last becomes the number and the last the suffix, so "Am Markt 5 a"
                 // gives "Am Markt", "5", "a". With exactly two tokens, Str keeps the whole input.
-                if (RichPartsLenght < 1)
+                if (ziffernAnzahl < 1)
                 {
                     if (TrennStrasse.Count() == 1)
-                        _str = RichParts;
+                        _str = letzterTeil;
                     else if (TrennStrasse.Count() > 2)
                     {
                         _str = "";
-                        _str = "";
                         for (int i = 0; i < TrennStrasse.Count() - 2; i++) _str = _str == "" ? TrennStrasse[i] : _str + " " + TrennStrasse[i];
                         _hnr = TrennStrasse[TrennStrasse.Count() - 2];
-                        _hnrzusatz = RichParts;
+                        _hnrzusatz = letzterTeil;
                     }
                 }
                 else
@@ -55,16 +54,16 @@ namespace BraneZo.XmlDefs.Helper
                     // Tokens are rejoined with spaces even when they were split on dots.
                     for (int i = 0; i < TrennStrasse.Count() - 1; i++) _str = _str == "" ? TrennStrasse[i] : _str + " " + TrennStrasse[i];
 
-                    if (RichPartsLenght == RichParts.Length)
+                    if (ziffernAnzahl == letzterTeil.Length)
                     {
-                        _hnr = RichParts;
+                        _hnr = letzterTeil;
                         _hnrzusatz = "";
                     }
                     else
                     {
                         // A leading digit run splits the token, so "12b" gives "12" and "b".
-                        _hnr = RichParts.Substring(0, RichPartsLenght);
-                        _hnrzusatz = RichParts.Substring(RichPartsLenght);
+                        _hnr = letzterTeil.Substring(0, ziffernAnzahl);
+                        _hnrzusatz = letzterTeil.Substring(ziffernAnzahl);
                     }
                 }
             }
