@@ -77,16 +77,16 @@ namespace BraneZo.Elster
                 email = _datenuebermittlerEmail,
                 version = 1
             };
-            UInt32 ctxHandle;
             UInt32 zertifikatHandle;
-            eric_fehlercode result = eric.GetHandleToCertificate(out ctxHandle, out zertifikatHandle, datapath);
+            UInt32 seriennummer;
+            eric_fehlercode result = eric.GetHandleToCertificate(out zertifikatHandle, out seriennummer, datapath);
 
-            if (result != 0)
+            if (result != eric_fehlercode.ERIC_OK)
             {
                 result = eric.CreateCertificates(ElsterKonstanten.SIGNATURE_PIN, datapath, param);
             }
 
-            eric.CloseHandleToCertificate(ctxHandle);
+            eric.CloseHandleToCertificate(zertifikatHandle);
 
             return result;
         }
