@@ -14,7 +14,7 @@ namespace BraneZo.Elster
 {
     public class ElsterConfig
     {
-        static lanmevio.system.tools.velvatroSystemTools _tools;
+        static velvatroSystemTools _tools;
 
         private bool _proxyEnabled = false;
         private string _proxyAddress = "none";
@@ -62,17 +62,17 @@ namespace BraneZo.Elster
             _ericdllpath = getElsterHomePath() + @"\ERiC\dll";
         }
 
-        public EricModule.eric_fehlercode CreateNewCertificate()
+        public eric_fehlercode CreateNewCertificate()
         {
             String ericHome = _ericdllpath; // alle dll dateien koennen in das selbe Verzeichnis
             string datapath = getElsterHomePath();
-            var eric = EricModule.Eric.GetEric(ericHome, ericHome, false);
+            var eric = Eric.GetEric(ericHome, ericHome, false);
 
             var param = new eric_zertifikat_parameter
             {
-                name = BraneZo.Helper.ElsterHelperClass.removeSpecialChars(_ansprechpartnerName),
-                organisation = BraneZo.Helper.ElsterHelperClass.removeSpecialChars(_datenuebermittlerName),
-                ort = BraneZo.Helper.ElsterHelperClass.removeSpecialChars(_datenuebermittlerOrt),
+                name = ElsterHelperClass.removeSpecialChars(_ansprechpartnerName),
+                organisation = ElsterHelperClass.removeSpecialChars(_datenuebermittlerName),
+                ort = ElsterHelperClass.removeSpecialChars(_datenuebermittlerOrt),
                 land = "DE",             // zweistellige Bezeichnung fuer Deutschland
                 email = _datenuebermittlerEmail,
                 version = 1
@@ -277,7 +277,7 @@ namespace BraneZo.Elster
             String path = getElsterHomePath();
 
             if (!Directory.Exists(path))
-                System.IO.Directory.CreateDirectory(path);
+                Directory.CreateDirectory(path);
 
             if (Directory.Exists(path))
             {
@@ -595,7 +595,7 @@ namespace BraneZo.Elster
             return new lanmevio.system.data.dbMainAbrechnungEntities(cfg.AbrechnungConnectionString());
         }
 
-        public static lanmevio.system.tools.velvatroSystemTools GetVelvaTroTools()
+        public static velvatroSystemTools GetVelvaTroTools()
         {
             ElsterConfig cfg = new ElsterConfig();
             try { cfg.readDefaultConfigFile(); } catch { }
@@ -728,7 +728,7 @@ namespace BraneZo.Elster
             }
 
             if (count >= ElsterKonstanten.MIN_COUNT_SQL_SCRIPTS)
-                GetVelvaTroTools().SetGlobalValue(lanmevio.system.tools.velvatroSystemTools.EnumGlobalKeys.gkBraneZoVersion, BraneZo.Helper.ElsterKonstanten.PRODUCT_DB_VERSION);
+                GetVelvaTroTools().SetGlobalValue(velvatroSystemTools.EnumGlobalKeys.gkBraneZoVersion, ElsterKonstanten.PRODUCT_DB_VERSION);
             return true;
         }
 
