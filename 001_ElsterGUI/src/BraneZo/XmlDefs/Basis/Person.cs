@@ -83,10 +83,10 @@ public class Person {
             if ((z + 1) % 2 == 0) {
                 if (buchstabe >= '0' && buchstabe <= '9')
                 {
-                    alpha = (int)buchstabe - (int)'0';
+                    alpha = buchstabe - '0';
                 }
                 else {
-                    alpha = ((int)buchstabe - (int)'A');
+                    alpha = buchstabe - 'A';
                 }
             }
             else {
@@ -94,7 +94,7 @@ public class Person {
             }
             etinPruefCodePos += alpha;
         }
-        return ((char)(((int)'A') + etinPruefCodePos % 26)).ToString();
+        return ((char)('A' + etinPruefCodePos % 26)).ToString();
     }
     private bool IsConsonant(char c) {
         string Vokals = "AEIOUaeiou";
@@ -337,7 +337,7 @@ public class Person {
     public string ETIN() {
         int namepos = 0;
         int vornamepos = 0;
-        // Index der Vorname/Name Eintrage holen
+        // Index der Vorname/Name-Einträge holen
         for (int i = 0; i <= Familienname.ItemsElementName.GetUpperBound(0);i++) {
             switch (Familienname.ItemsElementName[i])
             {
