@@ -31,7 +31,7 @@ namespace BraneZo.EricModule
         }
 
         /// <summary>
-        /// Allow the native string to be clened up properly.
+        /// Allow the native string to be cleaned up properly.
         /// </summary>
         ~EricString()
         {
