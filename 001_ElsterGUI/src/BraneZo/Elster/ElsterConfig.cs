@@ -624,8 +624,7 @@ namespace BraneZo.Elster
             sb.Append("};");
             File.WriteAllText(sqlpath + @"\hashes.txt", sb.ToString());
 
-            string rc = sb.ToString();
-            return rc;
+            return sb.ToString();
         }
 
         internal void RemoveDBUpdateFiles()
