@@ -250,7 +250,6 @@ namespace ElsterGUI
 
             Eric eric = Eric.GetEric(pfad, pfad, false);
 
-            eric_fehlercode erg2;
             eric_fehlercode erg;
 
             uint rcHandleToCertificate;
@@ -279,16 +278,16 @@ namespace ElsterGUI
 
             // Any nonzero code is treated as failure. Status 1 and 3 get a warning; other values
             // show nothing.
-            if ((erg2 = eric.GetPinStatus(rcHandleToCertificate, out status, 0)) != 0)
+            if (eric.GetPinStatus(rcHandleToCertificate, out status, 0) != eric_fehlercode.ERIC_OK)
                 MessageBox.Show("Status des Sicherheitsmediums konnte nicht ermittelt werden.");
             else
             {
                 switch (status)
                 {
-                    case 1:
+                    case (uint)eric_pinstatus.ERIC_PIN_STATUS_BLOCKED:
                         MessageBox.Show("Das Sicherheitsmedium ist gesperrt.");
                         break;
-                    case 3:
+                    case (uint)eric_pinstatus.ERIC_PIN_STATUS_LAST_RETRY:
                         MessageBox.Show("Das Sicherheitsmedium wird bei nächster fehlerhafter Passworteingabe gesperrt!!!");
                         break;
                     default:
