@@ -18,21 +18,21 @@ namespace ElsterGUI.View
         /// </summary>
         public MeldungAnzeigeViewModel()
         {
-            List<MeldungAnzeige> l = new List<MeldungAnzeige>();
-            l.Add(new MeldungAnzeige { Mitarbeiter = "Mitarbeiter 1", Personalnummer = "100", selected = false, status = "Neu" });
-            l.Add(new MeldungAnzeige { Mitarbeiter = "Mitarbeiter 2", Personalnummer = "340", selected = false, status = "Neu" });
-            l.Add(new MeldungAnzeige { Mitarbeiter = "Mitarbeiter 3", Personalnummer = "341", selected = false, status = "Korrektur" });
-            l.Add(new MeldungAnzeige { Mitarbeiter = "Mitarbeiter 4", Personalnummer = "400", selected = false, status = "Neu" });
+            List<MeldungAnzeige> meldungen = new List<MeldungAnzeige>();
+            meldungen.Add(new MeldungAnzeige { Mitarbeiter = "Mitarbeiter 1", Personalnummer = "100", selected = false, status = "Neu" });
+            meldungen.Add(new MeldungAnzeige { Mitarbeiter = "Mitarbeiter 2", Personalnummer = "340", selected = false, status = "Neu" });
+            meldungen.Add(new MeldungAnzeige { Mitarbeiter = "Mitarbeiter 3", Personalnummer = "341", selected = false, status = "Korrektur" });
+            meldungen.Add(new MeldungAnzeige { Mitarbeiter = "Mitarbeiter 4", Personalnummer = "400", selected = false, status = "Neu" });
 
-            data = new ListCollectionView(l);
+            data = new ListCollectionView(meldungen);
         }
 
         /// <summary>
         /// The view wraps the given list itself, so changes to its items show after a grid refresh.
         /// </summary>
-        public MeldungAnzeigeViewModel(List<MeldungAnzeige> l)
+        public MeldungAnzeigeViewModel(List<MeldungAnzeige> meldungen)
         {
-            data = new ListCollectionView(l);
+            data = new ListCollectionView(meldungen);
         }
 
         public ICollectionView Data { get { return data; } }

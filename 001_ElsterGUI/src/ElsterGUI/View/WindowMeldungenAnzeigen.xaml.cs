@@ -11,7 +11,7 @@ namespace ElsterGUI.View
     /// </summary>
     public partial class WindowMeldungenAnzeigen : DXWindow
     {
-        private List<MeldungAnzeige> _m;
+        private List<MeldungAnzeige> _meldungen;
 
         /// <summary>
         /// Only the OK button clears this; Cancel and closing the window leave it true.
@@ -24,10 +24,9 @@ namespace ElsterGUI.View
         /// </summary>
         public WindowMeldungenAnzeigen(List<MeldungAnzeige> meldungen)
         {
-            _m = meldungen;            
+            _meldungen = meldungen;            
             InitializeComponent();
-            MeldungAnzeigeViewModel mvm = new MeldungAnzeigeViewModel(meldungen);
-            DataContext = mvm;
+            DataContext = new MeldungAnzeigeViewModel(meldungen);
         }
 
         public WindowMeldungenAnzeigen()
@@ -50,7 +49,7 @@ namespace ElsterGUI.View
         {
             // Changes the caller's objects directly; RefreshData is needed so the grid shows the
             // new values.
-            foreach (MeldungAnzeige m in _m) m.selected = true;
+            foreach (MeldungAnzeige m in _meldungen) m.selected = true;
             gridControl.RefreshData();
         }
     }
