@@ -315,7 +315,7 @@ namespace ElsterGUI.View
 
         private void ButtonWebseite_Click(object sender, RoutedEventArgs e)
         {
-            new browser { Owner = this }.Show();
+            new Browser { Owner = this }.Show();
         }
 
         /// <summary>

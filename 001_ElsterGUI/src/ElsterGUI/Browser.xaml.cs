@@ -6,15 +6,15 @@ using System.Windows.Controls;
 namespace ElsterGUI
 {
     /// <summary>
-    /// Interaction logic for browser.xaml
+    /// Interaction logic for Browser.xaml
     /// </summary>
-    public partial class browser : DXWindow
+    public partial class Browser : DXWindow
     {
         /// <summary>
         /// Small browser window; the address box starts with the home page, and the constructor and
         /// the Loaded handler both navigate to it.
         /// </summary>
-        public browser()
+        public Browser()
         {
             InitializeComponent();
             // new Uri throws on text that is not an absolute URI, so a bad default address fails
