@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace ElsterGUI
 {
     /// <summary>
-    /// Interaction logic for Eintrag_löschen.xaml
+    /// Interaction logic for EintragLoeschen.xaml
     /// </summary>
     /// 
     

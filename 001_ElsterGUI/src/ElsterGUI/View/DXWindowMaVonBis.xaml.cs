@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace ElsterGUI.View
 {
     /// <summary>
-    /// Interaktionslogik für dxwindowmavonbis.xaml
+    /// Interaktionslogik für DXWindowMaVonBis.xaml
     /// </summary>
     public partial class DXWindowMaVonBis : DXWindow
     {
@@ -33,7 +33,7 @@ namespace ElsterGUI.View
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            // The raw text is passed on unparsed; the caller has to interpret the month range.
+            // The raw text is passed on unparsed; the caller has to interpret the staff number range.
             _vonbis = txtboxVonBis.Text;
             _canceled = false;
             this.Close();

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace ElsterGUI.View
 {
     /// <summary>
-    /// Interaktionslogik für dxwindowprogressbar.xaml
+    /// Interaktionslogik für DXWindowProgressBar.xaml
     /// </summary>
     public partial class DXWindowProgressBar : DevExpress.Xpf.Core.DXWindow
     {

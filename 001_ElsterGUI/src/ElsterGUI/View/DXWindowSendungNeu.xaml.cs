@@ -11,7 +11,7 @@ using BraneZo.Elster;
 namespace ElsterGUI.View
 {
     /// <summary>
-    /// Interaktionslogik für dxwindowsendungneu.xaml
+    /// Interaktionslogik für DXWindowSendungNeu.xaml
     /// </summary>
     public partial class DXWindowSendungNeu : DXWindow
     {
