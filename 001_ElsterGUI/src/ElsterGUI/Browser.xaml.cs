@@ -19,7 +19,7 @@ namespace ElsterGUI
             InitializeComponent();
             // new Uri throws on text that is not an absolute URI, so a bad default address fails
             // here, in the constructor.
-            webBrowser.Navigate(new Uri(adressbox.Text.ToString()));
+            webBrowser.Navigate(new Uri(adressbox.Text));
             adress.Content = adressbox.Text;
 
             
@@ -72,7 +72,7 @@ namespace ElsterGUI
 
         private void webBrowser_Loaded(object sender, RoutedEventArgs e)
         {
-            webBrowser.Navigate(new Uri(adressbox.Text.ToString()));
+            webBrowser.Navigate(new Uri(adressbox.Text));
             adress.Content = adressbox.Text;
         }
     }

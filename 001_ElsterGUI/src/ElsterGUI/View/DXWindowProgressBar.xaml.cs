@@ -8,7 +8,7 @@ namespace ElsterGUI.View
     /// <summary>
     /// Interaktionslogik für DXWindowProgressBar.xaml
     /// </summary>
-    public partial class DXWindowProgressBar : DevExpress.Xpf.Core.DXWindow
+    public partial class DXWindowProgressBar : DXWindow
     {
         /// <summary>
         /// Sets the bar directly; callers must call this on the UI thread, since it touches a

@@ -122,7 +122,7 @@ namespace ElsterGUI.View
         {
             if (wpfGridVerfahren.SelectedItem == null)
             {
-                System.Windows.MessageBox.Show("Bitte ein Verfahren auswählen!");
+                MessageBox.Show("Bitte ein Verfahren auswählen!");
             }               
 
             else
@@ -135,14 +135,14 @@ namespace ElsterGUI.View
                 switch(op)
                 {
                     case (int)Meldungarten.Nichts:
-                        System.Windows.MessageBox.Show("Ungültige Auswahl! Bitte mindestens eine Meldungsart wählen!");
+                        MessageBox.Show("Ungültige Auswahl! Bitte mindestens eine Meldungsart wählen!");
                         return;
                     // Verfahren may only be sent alone; any combination with it is rejected and
                     // the window stays open.
                     case (int)Meldungarten.LStB + (int)Meldungarten.VF:
                     case (int)Meldungarten.VF + (int)Meldungarten.AM:
                     case (int)Meldungarten.LStB + (int)Meldungarten.VF + (int)Meldungarten.AM:
-                        System.Windows.MessageBox.Show("Ungültige Auswahl! LStBs unter Berücksichtigung von Insolvenzgeld kann nicht mit anderen Meldungen kombiniert werden!");
+                        MessageBox.Show("Ungültige Auswahl! LStBs unter Berücksichtigung von Insolvenzgeld kann nicht mit anderen Meldungen kombiniert werden!");
                         return;
                     // Verfahren alone is keyed by the proceeding, not a payout, and always counts
                     // as a Lohnsteuerbescheinigung without Anmeldung.
