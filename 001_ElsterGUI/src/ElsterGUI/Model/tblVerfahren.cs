@@ -348,7 +348,7 @@ public class tblVerfahren
     /// Always returns an empty string and does not read any address. It has only a getter, so
     /// nothing can set it.
     /// </summary>
-    public string SchuldnderName
+    public string SchuldnerName
     {
         get
         {
