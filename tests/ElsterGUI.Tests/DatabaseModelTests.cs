@@ -32,7 +32,7 @@ namespace ElsterGUI.Tests
             dbMainDevelopBraneZoEntities db = ElsterConfig.getDefaultContext();
             Guid personal = Guid.NewGuid(), verfahren = Guid.NewGuid(), protokoll = Guid.NewGuid();
 
-            // The correction lookup of ElsterLStBesch.2.cs (accepted corrections for one employee).
+            // The correction lookup of ElsterLStBesch.Verfahren.cs (accepted corrections for one employee).
             var korrektur = from _elster_sent_lstbs in db.txElsterSentLStBs
                             join slog in db.txElsterLogSent on _elster_sent_lstbs.txElsterLogSent_FK equals slog.PK
                             where _elster_sent_lstbs.fehlercode == "2"
@@ -46,7 +46,7 @@ namespace ElsterGUI.Tests
             Assert.Contains("INNER JOIN [dbo].[txElsterLogSent] AS [Extent2] ON [Extent1].[txElsterLogSent_FK] = [Extent2].[PK]", sql);
             Assert.Contains("[Extent2].[fkTblVerfahren] = @p__linq__1", sql);
 
-            // The storno lookup of ElsterLStBesch.3.cs, and a filing's payout through its navigation.
+            // The storno lookup of ElsterLStBesch.Storno.cs, and a filing's payout through its navigation.
             Assert.Contains("WHERE [Extent1].[fk_log_storno] = @p__linq__0",
                 db.txElsterLogSent.Where(log => log.fk_log_storno == protokoll).ToString());
             Assert.Contains("[Extent1].[fkTblAus] = [Extent2].[PK]",

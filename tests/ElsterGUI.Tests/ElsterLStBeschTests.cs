@@ -34,7 +34,7 @@ namespace ElsterGUI.Tests
         {
             DatenTeil datenteil = new DatenTeil { Nutzdatenblock = new[] { Block("BY", "12345678903"), Block("NW", "98765432106") } };
 
-            // as ElsterLStBesch.2.cs does before CreateTH
+            // as ElsterLStBesch.Verfahren.cs does before CreateTH
             string xml = ((string)Call("GetSerialized", datenteil))
                 .Replace("www.elsterlohn.de/20yy-0x/XMLSchema", (string)Call("getElsterLohnNamespace", jahr))
                 .Replace("<DatenTeil xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">", "<DatenTeil>");
