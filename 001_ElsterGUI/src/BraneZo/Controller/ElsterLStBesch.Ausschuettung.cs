@@ -30,19 +30,19 @@ namespace BraneZo.Controller
         /// pass, certificates without a tax ident are counted and left out. In the second pass,
         /// only those certificates are built, and the log row is linked to the first pass's row.
         /// </summary>
-        public static void ErstelleLohnsteuerbescheinigung(tbl_ausschuettung aus, dbMainDevelopBraneZoEntities context, ElsterLStBesch.Vault vault)
+        public static void ErstelleLohnsteuerbescheinigung(tbl_ausschuettung aus, dbMainDevelopBraneZoEntities context, Vault vault)
         {
             // Employer tax number in the form ERiC expects. It stays null until the first
             // certificate that is processed, and is then reused for every later certificate.
-            string text = null;
-            string text2 = null;
+            string steuerNr = null;
+            string buFa = null;
             // Ticket number of the next data block. It starts at 1 and is incremented only when a
             // block is closed. While a block is being filled, it therefore equals that block's
             // ticket, and each log row takes that value.
-            int num = 1;
+            int nutzdatenTicket = 1;
             // Set to false after the first over-long employer-name warning, so the warning is
             // shown at most once per run.
-            bool flag = true;
+            bool firstWarn = true;
             string elsterHomePath = ElsterConfig.getElsterHomePath();
             if (!Directory.Exists(elsterHomePath))
             {
@@ -61,9 +61,9 @@ namespace BraneZo.Controller
             string ericDLLPathVersion = elsterConfig.EricDLLPathVersion;
             // The same DLL path is passed as both the first and the second argument.
             Eric eric = Eric.GetEric(ericDLLPathVersion, ericDLLPathVersion, false);
-            string pOZpublicKey = ElsterLStBesch.GetPOZpublicKey(eric, elsterConfig);
+            string publicKey = GetPOZpublicKey(eric, elsterConfig);
             Guid pk = aus.PK;
-            List<spxElsterLStBsProxy> list;
+            List<spxElsterLStBsProxy> mitarbeiterdaten;
             try
             {
                 Database database = context.Database;
@@ -71,14 +71,9 @@ namespace BraneZo.Controller
                 // from live rows. The same two marker strings are written to the log row and
                 // passed to `CreateTH`.
                 string sql = "[spxElsterLSTBs] @pk, @testmarker";
-                object[] array = new object[2];
-                int num2 = 0;
-                object obj = new SqlParameter("@pk", pk);
-                array[num2] = obj;
-                int num3 = 1;
-                object obj2 = new SqlParameter("@testmarker", elsterConfig.Testmarker ? "220000000" : "000000000");
-                array[num3] = obj2;
-                list = database.SqlQuery<spxElsterLStBsProxy>(sql, array).ToList<spxElsterLStBsProxy>();
+                mitarbeiterdaten = database.SqlQuery<spxElsterLStBsProxy>(sql,
+                    new SqlParameter("@pk", pk),
+                    new SqlParameter("@testmarker", elsterConfig.Testmarker ? "220000000" : "000000000")).ToList();
             }
             catch (Exception ex)
             {
@@ -86,7 +81,7 @@ namespace BraneZo.Controller
                 resultHandler("Es ist ein Fehler aufgetreten - es wurden keine Bescheinigungen erstellt!");
                 return;
             }
-            if (list.Count == 0)
+            if (mitarbeiterdaten.Count == 0)
             {
                 resultHandler("Für diese Ausschüttung sind keine Bescheinigungen zu erstellen!");
                 return;
@@ -96,74 +91,69 @@ namespace BraneZo.Controller
             Lohnsteuerbescheinigung.checkSteuerIdHandler = new Lohnsteuerbescheinigung.delegateCheckSteuerID((string s) => eric.PruefeSteuerId(s));
             // The four-digit payout year. It selects the schema version in the switch below, the
             // namespace used during serialization, and the prefix of each KmId.
-            string text3 = ((DateTime)aus.datum).Year.ToString("0000");
+            string steuerjahr = ((DateTime)aus.datum).Year.ToString("0000");
             DatenTeil datenTeil = null;
             Nutzdatenblock nutzdatenblock = null;
-            List<Lohnsteuerbescheinigung> list2 = null;
+            List<Lohnsteuerbescheinigung> lstbs = null;
             txElsterLogSent txElsterLogSent = new txElsterLogSent();
-            ObservableCollection<txElsterSentLStBs> observableCollection = new ObservableCollection<txElsterSentLStBs>();
+            ObservableCollection<txElsterSentLStBs> elsterSentLstbs = new ObservableCollection<txElsterSentLStBs>();
             txElsterLogSent.tbl_ausschuettung = aus;
             txElsterLogSent.LSTB = true;
             txElsterLogSent.Testmarker = (elsterConfig.Testmarker ? "220000000" : "000000000");
-            txElsterLogSent.SteuerJahr = new int?(((DateTime)aus.datum).Year);
-            txElsterLogSent.SteuerMonat = new int?(((DateTime)aus.datum).Month);
-            txElsterLogSent.txElsterSentLStBs = observableCollection;
-            txElsterLogSent.PublicKey = pOZpublicKey;
+            txElsterLogSent.SteuerJahr = ((DateTime)aus.datum).Year;
+            txElsterLogSent.SteuerMonat = ((DateTime)aus.datum).Month;
+            txElsterLogSent.txElsterSentLStBs = elsterSentLstbs;
+            txElsterLogSent.PublicKey = publicKey;
             string memo = "Ausschüttung " + aus.paragraph;
-            List<Nutzdatenblock> list3 = new List<Nutzdatenblock>();
-            List<MeldungAnzeige> list4 = new List<MeldungAnzeige>();
-            int num4 = 0;
-            bool flag2 = false;
+            List<Nutzdatenblock> nutzdatenblocks = new List<Nutzdatenblock>();
+            List<MeldungAnzeige> korrekturauswahl = new List<MeldungAnzeige>();
+            int anzahlKorrekturen = 0;
+            bool hasMissingBl = false;
             // Rows without a state abbreviation get one derived from the employee's postal code.
-            foreach (spxElsterLStBsProxy spxElsterLStBsProxy in list)
+            foreach (spxElsterLStBsProxy maDaten in mitarbeiterdaten)
             {
-                if (spxElsterLStBsProxy.BundeslandElsterKuerzel == null)
+                if (maDaten.BundeslandElsterKuerzel == null)
                 {
-                    spxElsterLStBsProxy.BundeslandElsterKuerzel = ElsterLStBesch.getBundeslandByPLZ(spxElsterLStBsProxy.MitarbeiterPLZ);
-                    flag2 = true;
+                    maDaten.BundeslandElsterKuerzel = getBundeslandByPLZ(maDaten.MitarbeiterPLZ);
+                    hasMissingBl = true;
                 }
             }
             // The blocks below are cut every time the state changes, so the rows must arrive
             // grouped by state. After postal-code fallbacks the grouping can break, so the list is
             // sorted again by state, surname and first name. Without fallbacks, the order from the
             // procedure is used as it is.
-            if (flag2)
+            if (hasMissingBl)
             {
-                List<spxElsterLStBsProxy> list5 = (from x in list
+                mitarbeiterdaten = (from x in mitarbeiterdaten
                 orderby x.BundeslandElsterKuerzel, x.MitarbeiterNachname, x.MitarbeiterVorname
-                select x).ToList<spxElsterLStBsProxy>();
-                list = list5;
+                select x).ToList();
             }
-            using (List<spxElsterLStBsProxy>.Enumerator enumerator2 = list.GetEnumerator())
+            foreach (spxElsterLStBsProxy proxy in mitarbeiterdaten)
             {
-                while (enumerator2.MoveNext())
+                MeldungAnzeige meldungAnzeige = new MeldungAnzeige();
+                meldungAnzeige.Mitarbeiter = proxy.MitarbeiterNachname + ", " + proxy.MitarbeiterVorname;
+                meldungAnzeige.Personalnummer = proxy.MitarbeiterPersonalnummer;
+                // A row with no previous `kmID` is a new certificate and is preselected. A row
+                // with a previous `kmID` is a correction: it starts unselected and is counted
+                // in `anzahlKorrekturen`.
+                if (proxy.kmID == null)
                 {
-                    spxElsterLStBsProxy proxy = enumerator2.Current;
-                    MeldungAnzeige meldungAnzeige = new MeldungAnzeige();
-                    meldungAnzeige.Mitarbeiter = proxy.MitarbeiterNachname + ", " + proxy.MitarbeiterVorname;
-                    meldungAnzeige.Personalnummer = proxy.MitarbeiterPersonalnummer;
-                    // A row with no previous `kmID` is a new certificate and is preselected. A row
-                    // with a previous `kmID` is a correction: it starts unselected and is counted
-                    // in `num4`.
-                    if (proxy.kmID == null)
-                    {
-                        meldungAnzeige.selected = true;
-                        meldungAnzeige.status = "Neu";
-                    }
-                    else
-                    {
-                        meldungAnzeige.selected = false;
-                        meldungAnzeige.status = "Korrektur";
-                        num4++;
-                    }
-                    list4.Add(meldungAnzeige);
+                    meldungAnzeige.selected = true;
+                    meldungAnzeige.status = "Neu";
                 }
+                else
+                {
+                    meldungAnzeige.selected = false;
+                    meldungAnzeige.status = "Korrektur";
+                    anzahlKorrekturen++;
+                }
+                korrekturauswahl.Add(meldungAnzeige);
             }
             // The selection dialog opens only when at least one correction exists. With only new
             // certificates, everything is sent without asking.
-            if (num4 > 0)
+            if (anzahlKorrekturen > 0)
             {
-                WindowMeldungenAnzeigen windowMeldungenAnzeigen = new WindowMeldungenAnzeigen(list4);
+                WindowMeldungenAnzeigen windowMeldungenAnzeigen = new WindowMeldungenAnzeigen(korrekturauswahl);
                 windowMeldungenAnzeigen.ShowDialog();
                 if (windowMeldungenAnzeigen.Canceled)
                 {
@@ -171,75 +161,69 @@ namespace BraneZo.Controller
                     return;
                 }
             }
-            string uniqueIdentifierOfPerson = "";
+            string bundeslandZustFa = "";
             // Rows are matched to the dialog entries by personnel number. A row is skipped only if
             // an entry with its number was left unselected.
-            foreach (spxElsterLStBsProxy spxElsterLStBsProxy2 in list)
+            foreach (spxElsterLStBsProxy mitarbeiterdatum in mitarbeiterdaten)
             {
-                if (num4 > 0)
+                if (anzahlKorrekturen > 0)
                 {
-                    bool flag3 = false;
-                    using (List<MeldungAnzeige>.Enumerator enumerator2 = list4.GetEnumerator())
+                    bool nichtAusgewaehlt = false;
+                    foreach (MeldungAnzeige meldungAnzeige in korrekturauswahl)
                     {
-                        while (enumerator2.MoveNext())
+                        if (meldungAnzeige.Personalnummer == mitarbeiterdatum.MitarbeiterPersonalnummer && !meldungAnzeige.selected)
                         {
-                            MeldungAnzeige meldungAnzeige2 = enumerator2.Current;
-                            if (meldungAnzeige2.Personalnummer == spxElsterLStBsProxy2.MitarbeiterPersonalnummer && !meldungAnzeige2.selected)
-                            {
-                                flag3 = true;
-                                break;
-                            }
+                            nichtAusgewaehlt = true;
+                            break;
                         }
                     }
-                    if (flag3)
+                    if (nichtAusgewaehlt)
                     {
                         continue;
                     }
                 }
                 // `TotalCount` counts every row that survives the selection, in both passes. This
                 // includes rows that the two-pass split then skips.
-                ElsterLStBesch.Vault vault2 = vault;
-                int totalCount = vault2.TotalCount;
-                vault2.TotalCount = totalCount + 1;
+                vault.TotalCount++;
                 // The two-pass split applies from payout year 2023 on, and only when it is enabled
                 // in the config. In the first pass, rows without a tax ident are counted in the
                 // vault and skipped. In the second pass, rows with a tax ident are skipped.
                 // Outside the split, every row goes into one pass.
                 if (((DateTime)aus.datum).Year >= 2023 && elsterConfig.SplitBescheinigungenOhneIdent)
                 {
-                    if ((spxElsterLStBsProxy2.SteuerIdent ?? "") == "")
+                    if ((mitarbeiterdatum.SteuerIdent ?? "") == "")
                     {
-                        if (vault.Step == ElsterLStBesch.Vault.EnumStep.First)
+                        if (vault.Step == Vault.EnumStep.First)
                         {
                             vault.AddMissingId();
                             continue;
                         }
                     }
-                    else if (vault.Step == ElsterLStBesch.Vault.EnumStep.Second)
+                    else if (vault.Step == Vault.EnumStep.Second)
                     {
                         continue;
                     }
                 }
                 // The name is cut to 60 characters when the `Arbeitgeber` object is built further
                 // down. This only tells the user about it.
-                if (spxElsterLStBsProxy2.SchuldnerName.Trim().Length > 60 && flag)
+                if (mitarbeiterdatum.SchuldnerName.Trim().Length > 60 && firstWarn)
                 {
                     resultHandler("Der Schuldnername ist zu lang. Er wird auf 60 Zeichen gekürzt!");
-                    flag = false;
+                    firstWarn = false;
                 }
                 // A change of state closes the current block. Its header is addressed to the state
                 // being left, and it takes the next ticket number. Then a new certificate list
                 // starts for the new state.
-                if (uniqueIdentifierOfPerson != spxElsterLStBsProxy2.BundeslandElsterKuerzel)
+                if (bundeslandZustFa != mitarbeiterdatum.BundeslandElsterKuerzel)
                 {
-                    if (list2 != null)
+                    if (lstbs != null)
                     {
                         Nutzdatenblock nutzdatenblock2 = new Nutzdatenblock();
                         nutzdatenblock2.NutzdatenHeader = new NutzdatenHeader
                         {
                             DatenLieferant = elsterConfig.DatenuebermittlerName + ";" + elsterConfig.DatenuebermittlerEmail,
                             version = NutzdatenHeaderVersion.Item11,
-                            NutzdatenTicket = (num++).ToString(),
+                            NutzdatenTicket = (nutzdatenTicket++).ToString(),
                             Hersteller = new NDH_HerstellerCType
                             {
                                 ProduktName = ElsterKonstanten.PRODUCT_NAME,
@@ -248,7 +232,7 @@ namespace BraneZo.Controller
                             Empfaenger = new NDH_Empfaenger
                             {
                                 id = EmpfaengerIDS.L,
-                                Value = uniqueIdentifierOfPerson
+                                Value = bundeslandZustFa
                             },
                             Zusatz = new NDH_ZusatzCType
                             {
@@ -260,23 +244,23 @@ namespace BraneZo.Controller
                         };
                         nutzdatenblock2.Nutzdaten = new Nutzdaten
                         {
-                            Items = list2.ToArray()
+                            Items = lstbs.ToArray()
                         };
                         nutzdatenblock = nutzdatenblock2;
-                        list3.Add(nutzdatenblock);
+                        nutzdatenblocks.Add(nutzdatenblock);
                     }
-                    list2 = new List<Lohnsteuerbescheinigung>();
-                    uniqueIdentifierOfPerson = spxElsterLStBsProxy2.BundeslandElsterKuerzel;
+                    lstbs = new List<Lohnsteuerbescheinigung>();
+                    bundeslandZustFa = mitarbeiterdatum.BundeslandElsterKuerzel;
                     // The postal-code fallback can still leave a row without a state. Such a row
                     // cannot be addressed, so the whole run stops.
-                    if (uniqueIdentifierOfPerson == null)
+                    if (bundeslandZustFa == null)
                     {
                         resultHandler(string.Concat(new string[]
                         {
                             "Für Mitarbeiter (Personalnummer)",
-                            spxElsterLStBsProxy2.MitarbeiterPersonalnummer,
+                            mitarbeiterdatum.MitarbeiterPersonalnummer,
                             "(",
-                            spxElsterLStBsProxy2.MitarbeiterNachname,
+                            mitarbeiterdatum.MitarbeiterNachname,
                             ") konnte kein Bundesland zugeordnet werden. Prüfen Sie Ort/PLZ!"
                         }));
                         return;
@@ -284,40 +268,40 @@ namespace BraneZo.Controller
                 }
                 // The employer tax number and the tax office number are taken from the first
                 // processed row only. Every certificate in the run shares them.
-                if (text == null)
+                if (steuerNr == null)
                 {
-                    if (spxElsterLStBsProxy2.SchuldnerSteuernummer == null || spxElsterLStBsProxy2.SchuldnerSteuernummer == "")
+                    if (mitarbeiterdatum.SchuldnerSteuernummer == null || mitarbeiterdatum.SchuldnerSteuernummer == "")
                     {
                         resultHandler("Bitte Steuernummer (nach Eröffnung) in den Abrechnungsdaten pflegen!");
                         return;
                     }
-                    text = spxElsterLStBsProxy2.SchuldnerSteuernummerElster.Trim();
-                    text2 = spxElsterLStBsProxy2.FinanzamtBufa;
+                    steuerNr = mitarbeiterdatum.SchuldnerSteuernummerElster.Trim();
+                    buFa = mitarbeiterdatum.FinanzamtBufa;
                     // For Hessen, the tax office number becomes "26" plus the characters at
                     // positions 3–4 of the ELSTER tax number. The tax number itself is rebuilt as
                     // "26" followed by everything from position 3 onward.
-                    if (spxElsterLStBsProxy2.Bundesland == "Hessen")
+                    if (mitarbeiterdatum.Bundesland == "Hessen")
                     {
-                        text2 = "26" + text.Substring(3, 2);
-                        text = "26" + text.Substring(3, text.Length - 3);
+                        buFa = "26" + steuerNr.Substring(3, 2);
+                        steuerNr = "26" + steuerNr.Substring(3, steuerNr.Length - 3);
                     }
                     // Inserts a "0" after the fourth character. The result is checked first as a
                     // tax office number and then as a tax number. Either check failing stops the
                     // run.
-                    text = text.Substring(0, 4) + "0" + text.Substring(4, text.Length - 4);
-                    eric_fehlercode eRIC_FEHLERCODE = eric.CheckBuFaNummer(text);
-                    if (eRIC_FEHLERCODE != eric_fehlercode.ERIC_OK)
+                    steuerNr = steuerNr.Substring(0, 4) + "0" + steuerNr.Substring(4, steuerNr.Length - 4);
+                    eric_fehlercode fehlercode = eric.CheckBuFaNummer(steuerNr);
+                    if (fehlercode != eric_fehlercode.ERIC_OK)
                     {
                         resultHandler("Prüfung der Steuernummer ist fehlgeschlagen. Bitte prüfen Sie Steuernummer (nach Eröffnung) sowie das Bundesland in den Verfahrensdaten!");
                         return;
                     }
-                    eRIC_FEHLERCODE = eric.PruefeSteuernummer(text);
-                    if (eRIC_FEHLERCODE != eric_fehlercode.ERIC_OK)
+                    fehlercode = eric.PruefeSteuernummer(steuerNr);
+                    if (fehlercode != eric_fehlercode.ERIC_OK)
                     {
                         resultHandler("Prüfung der Steuernummer ist fehlgeschlagen. Bitte prüfen Sie Steuernummer (nach Eröffnung) sowie das Bundesland in den Verfahrensdaten!");
                         return;
                     }
-                    txElsterLogSent.Steuernummer = text;
+                    txElsterLogSent.Steuernummer = steuerNr;
                 }
                 Lohnsteuerbescheinigung lohnsteuerbescheinigung = new Lohnsteuerbescheinigung();
                 Besteuerungsgrundlagen besteuerungsgrundlagen = new Besteuerungsgrundlagen();
@@ -330,13 +314,13 @@ namespace BraneZo.Controller
                 // 17.03.2024, the period starts on 01.03.2024 and ends on 31.03.2024, so `Anfang`
                 // is "0103" and `Ende` is "3103". Leap years come out right: February 2024 ends on
                 // "2902".
-                DateTime dateTime = ((DateTime)aus.datum).AddDays((double)((aus.datum.Value.Day - 1) * -1));
-                DateTime dateTime2 = dateTime.AddMonths(1).AddDays(-1.0);
-                lohnsteuerbescheinigungDauer.Anfang = dateTime.ToString("ddMM");
-                lohnsteuerbescheinigungDauer.Ende = dateTime2.ToString("ddMM");
+                DateTime zeitraumVon = ((DateTime)aus.datum).AddDays((aus.datum.Value.Day - 1) * -1);
+                DateTime zeitraumBis = zeitraumVon.AddMonths(1).AddDays(-1.0);
+                lohnsteuerbescheinigungDauer.Anfang = zeitraumVon.ToString("ddMM");
+                lohnsteuerbescheinigungDauer.Ende = zeitraumBis.ToString("ddMM");
                 // Each supported year needs its own schema year and version. A year outside
                 // 2016–2024 stops the run with "Ungültiges Steuerjahr!".
-                switch (text3)
+                switch (steuerjahr)
                 {
                     case "2016":
                         lohnsteuerbescheinigungDauer.jahr = LohnsteuerbescheinigungJahr.Item2016;
@@ -380,8 +364,8 @@ namespace BraneZo.Controller
                 }
                 object[] items = new object[]
                 {
-                    spxElsterLStBsProxy2.MitarbeiterNachname.Trim(),
-                    spxElsterLStBsProxy2.MitarbeiterVorname.Trim()
+                    mitarbeiterdatum.MitarbeiterNachname.Trim(),
+                    mitarbeiterdatum.MitarbeiterVorname.Trim()
                 };
                 ItemsChoiceType[] itemsElementName = new ItemsChoiceType[]
                 {
@@ -396,7 +380,7 @@ namespace BraneZo.Controller
                 ElsterAdresse elsterAdresse = new ElsterAdresse();
                 // Spaces inside the house number are removed before the address is split. This
                 // way, a value like "12 a" is read as "12a" by the street parser.
-                AdressStrasseHandler adressStrasseHandler = new AdressStrasseHandler(spxElsterLStBsProxy2.MitarbeiterStrasse + " " + spxElsterLStBsProxy2.MitarbeiterHausnummer.Replace(" ", ""));
+                AdressStrasseHandler adressStrasseHandler = new AdressStrasseHandler(mitarbeiterdatum.MitarbeiterStrasse + " " + mitarbeiterdatum.MitarbeiterHausnummer.Replace(" ", ""));
                 elsterAdresse.Str = adressStrasseHandler.Str.Trim();
                 if (adressStrasseHandler.Hnr.Trim() != "")
                 {
@@ -406,68 +390,68 @@ namespace BraneZo.Controller
                 {
                     elsterAdresse.HNrZusatz = adressStrasseHandler.HnrZusatz;
                 }
-                elsterAdresse.Ort = spxElsterLStBsProxy2.MitarbeiterOrt.Trim();
-                if (spxElsterLStBsProxy2.MitarbeiterLand != "DE")
+                elsterAdresse.Ort = mitarbeiterdatum.MitarbeiterOrt.Trim();
+                if (mitarbeiterdatum.MitarbeiterLand != "DE")
                 {
                     // For Portugal, a postal code that is not 8 characters long is completed from
                     // the town field. The first three characters of the town must be digits and
                     // become the code suffix, as in "1000" plus "-123". The town then starts at
                     // character 5, which skips one separator. A town shorter than 4 characters, or
                     // one not starting with 3 digits, stops the run.
-                    if (spxElsterLStBsProxy2.MitarbeiterLand == "P" && spxElsterLStBsProxy2.MitarbeiterPLZ.Length != 8)
+                    if (mitarbeiterdatum.MitarbeiterLand == "P" && mitarbeiterdatum.MitarbeiterPLZ.Length != 8)
                     {
-                        if (spxElsterLStBsProxy2.MitarbeiterOrt.Length < 4)
+                        if (mitarbeiterdatum.MitarbeiterOrt.Length < 4)
                         {
-                            resultHandler("Mitarbeiter " + spxElsterLStBsProxy2.MitarbeiterPersonalnummer + " Ungültige PLZ (Portugal)!");
+                            resultHandler("Mitarbeiter " + mitarbeiterdatum.MitarbeiterPersonalnummer + " Ungültige PLZ (Portugal)!");
                             return;
                         }
                         int plzZusatz;
-                        if (!int.TryParse(spxElsterLStBsProxy2.MitarbeiterOrt.Substring(0, 3), out plzZusatz))
+                        if (!int.TryParse(mitarbeiterdatum.MitarbeiterOrt.Substring(0, 3), out plzZusatz))
                         {
-                            resultHandler("Mitarbeiter " + spxElsterLStBsProxy2.MitarbeiterPersonalnummer + " Ungültige PLZ (Portugal)!");
+                            resultHandler("Mitarbeiter " + mitarbeiterdatum.MitarbeiterPersonalnummer + " Ungültige PLZ (Portugal)!");
                             return;
                         }
                         elsterAdresse.PLZ = new AuslandsPLZ
                         {
-                            laenderkennzeichen = spxElsterLStBsProxy2.MitarbeiterLand,
-                            Value = spxElsterLStBsProxy2.MitarbeiterPLZ + "-" + spxElsterLStBsProxy2.MitarbeiterOrt.Substring(0, 3)
+                            laenderkennzeichen = mitarbeiterdatum.MitarbeiterLand,
+                            Value = mitarbeiterdatum.MitarbeiterPLZ + "-" + mitarbeiterdatum.MitarbeiterOrt.Substring(0, 3)
                         };
-                        elsterAdresse.Ort = spxElsterLStBsProxy2.MitarbeiterOrt.Substring(4).Trim();
+                        elsterAdresse.Ort = mitarbeiterdatum.MitarbeiterOrt.Substring(4).Trim();
                     }
                     else
                     {
                         elsterAdresse.PLZ = new AuslandsPLZ
                         {
-                            laenderkennzeichen = spxElsterLStBsProxy2.MitarbeiterLand,
-                            Value = spxElsterLStBsProxy2.MitarbeiterPLZ
+                            laenderkennzeichen = mitarbeiterdatum.MitarbeiterLand,
+                            Value = mitarbeiterdatum.MitarbeiterPLZ
                         };
                     }
                 }
                 else
                 {
-                    elsterAdresse.PLZ = spxElsterLStBsProxy2.MitarbeiterPLZ;
+                    elsterAdresse.PLZ = mitarbeiterdatum.MitarbeiterPLZ;
                 }
                 Person person = new Person();
                 // An employee with no gender recorded is reported as X. Any value other than M, in
                 // any letter case, is reported as W.
-                if (spxElsterLStBsProxy2.MitarbeiterGeschlecht != null)
+                if (mitarbeiterdatum.MitarbeiterGeschlecht != null)
                 {
-                    person.geschlecht = ((spxElsterLStBsProxy2.MitarbeiterGeschlecht.ToUpper() == "M") ? PersonGeschlecht.M : PersonGeschlecht.W);
+                    person.geschlecht = ((mitarbeiterdatum.MitarbeiterGeschlecht.ToUpper() == "M") ? PersonGeschlecht.M : PersonGeschlecht.W);
                 }
                 else
                 {
                     person.geschlecht = PersonGeschlecht.X;
                 }
-                person.Geburtsdatum = spxElsterLStBsProxy2.MitarbeiterGeburtsdatum.ToString("yyyyMMdd");
+                person.Geburtsdatum = mitarbeiterdatum.MitarbeiterGeburtsdatum.ToString("yyyyMMdd");
                 person.Adresse = elsterAdresse;
                 person.Familienname = personFamilienname;
-                if (spxElsterLStBsProxy2.MitarbeiterTitel != null && spxElsterLStBsProxy2.MitarbeiterTitel.Trim() != "")
+                if (mitarbeiterdatum.MitarbeiterTitel != null && mitarbeiterdatum.MitarbeiterTitel.Trim() != "")
                 {
-                    person.Familienname.Titel = spxElsterLStBsProxy2.MitarbeiterTitel;
+                    person.Familienname.Titel = mitarbeiterdatum.MitarbeiterTitel;
                 }
                 PersonAllgemein personAllgemein = new PersonAllgemein
                 {
-                    Ordnungsmerkmal = spxElsterLStBsProxy2.MitarbeiterPersonalnummer.Trim(),
+                    Ordnungsmerkmal = mitarbeiterdatum.MitarbeiterPersonalnummer.Trim(),
                     Person = person
                 };
                 // From 2023 on, the eTIN is no longer set on the certificate. It is still computed
@@ -476,50 +460,49 @@ namespace BraneZo.Controller
                 {
                     personAllgemein.ETIN = person.ETIN();
                 }
-                if (spxElsterLStBsProxy2.SteuerIdent != null && spxElsterLStBsProxy2.SteuerIdent.Trim() != "")
+                if (mitarbeiterdatum.SteuerIdent != null && mitarbeiterdatum.SteuerIdent.Trim() != "")
                 {
-                    personAllgemein.IdNr = spxElsterLStBsProxy2.SteuerIdent.Trim();
+                    personAllgemein.IdNr = mitarbeiterdatum.SteuerIdent.Trim();
                 }
                 BesteuerungsmerkmaleELStAM besteuerungsmerkmaleELStAM = new BesteuerungsmerkmaleELStAM
                 {
-                    gueltig_ab = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day),
+                    gueltig_ab = new DateTime(zeitraumVon.Year, zeitraumVon.Month, zeitraumVon.Day),
                     Steuerklasse = new BesteuerungsmerkmaleELStAMSteuerklasse()
                 };
-                besteuerungsmerkmaleELStAM.Steuerklasse.Value = spxElsterLStBsProxy2.MitarbeiterSteuerklasse.ToString();
-                BesteuerungsmerkmaleELStAM besteuerungsmerkmaleELStAM2 = besteuerungsmerkmaleELStAM;
+                besteuerungsmerkmaleELStAM.Steuerklasse.Value = mitarbeiterdatum.MitarbeiterSteuerklasse.ToString();
                 // A tax factor is sent only for tax class 4, and only when it lies strictly
                 // between 0 and 1.
-                if (spxElsterLStBsProxy2.MitarbeiterSteuerklasse == 4 && spxElsterLStBsProxy2.LstFaktor > 0.0 && spxElsterLStBsProxy2.LstFaktor < 1.0)
+                if (mitarbeiterdatum.MitarbeiterSteuerklasse == 4 && mitarbeiterdatum.LstFaktor > 0.0 && mitarbeiterdatum.LstFaktor < 1.0)
                 {
-                    besteuerungsmerkmaleELStAM2.Steuerklasse.faktor = Convert.ToDecimal(spxElsterLStBsProxy2.LstFaktor);
-                    besteuerungsmerkmaleELStAM2.Steuerklasse.faktorSpecified = true;
+                    besteuerungsmerkmaleELStAM.Steuerklasse.faktor = Convert.ToDecimal(mitarbeiterdatum.LstFaktor);
+                    besteuerungsmerkmaleELStAM.Steuerklasse.faktorSpecified = true;
                 }
-                decimal value = Convert.ToDecimal(spxElsterLStBsProxy2.MitarbeiterKinder);
+                decimal kinder = Convert.ToDecimal(mitarbeiterdatum.MitarbeiterKinder);
                 // The child allowance count is left out for tax class 6.
-                if (spxElsterLStBsProxy2.MitarbeiterSteuerklasse != 6)
+                if (mitarbeiterdatum.MitarbeiterSteuerklasse != 6)
                 {
-                    besteuerungsmerkmaleELStAM2.Kinder = new BesteuerungsmerkmaleELStAMKinder
+                    besteuerungsmerkmaleELStAM.Kinder = new BesteuerungsmerkmaleELStAMKinder
                     {
-                        Value = value
+                        Value = kinder
                     };
                 }
                 // Church tax data is added only when the employee's denomination can be read from
                 // the split field. The spouse's denomination is marked as specified only when it
                 // can be read too.
-                if (BesteuerungsmerkmaleELStAM.KonfessionMitarbeiter(spxElsterLStBsProxy2.MitarbeiterKonfessionSplitting) != null)
+                if (BesteuerungsmerkmaleELStAM.KonfessionMitarbeiter(mitarbeiterdatum.MitarbeiterKonfessionSplitting) != null)
                 {
-                    besteuerungsmerkmaleELStAM2.Kirchensteuerabzug = new BesteuerungsmerkmaleELStAMKirchensteuerabzug
+                    besteuerungsmerkmaleELStAM.Kirchensteuerabzug = new BesteuerungsmerkmaleELStAMKirchensteuerabzug
                     {
-                        konfession = BesteuerungsmerkmaleELStAM.KonfessionMitarbeiter(spxElsterLStBsProxy2.MitarbeiterKonfessionSplitting).Value
+                        konfession = BesteuerungsmerkmaleELStAM.KonfessionMitarbeiter(mitarbeiterdatum.MitarbeiterKonfessionSplitting).Value
                     };
-                    if (BesteuerungsmerkmaleELStAM.KonfessionEhegatte(spxElsterLStBsProxy2.MitarbeiterKonfessionSplitting) == null)
+                    if (BesteuerungsmerkmaleELStAM.KonfessionEhegatte(mitarbeiterdatum.MitarbeiterKonfessionSplitting) == null)
                     {
-                        besteuerungsmerkmaleELStAM2.Kirchensteuerabzug.ehegkonfessionSpecified = false;
+                        besteuerungsmerkmaleELStAM.Kirchensteuerabzug.ehegkonfessionSpecified = false;
                     }
                     else
                     {
-                        besteuerungsmerkmaleELStAM2.Kirchensteuerabzug.ehegkonfession = BesteuerungsmerkmaleELStAM.KonfessionEhegatte(spxElsterLStBsProxy2.MitarbeiterKonfessionSplitting).Value;
-                        besteuerungsmerkmaleELStAM2.Kirchensteuerabzug.ehegkonfessionSpecified = true;
+                        besteuerungsmerkmaleELStAM.Kirchensteuerabzug.ehegkonfession = BesteuerungsmerkmaleELStAM.KonfessionEhegatte(mitarbeiterdatum.MitarbeiterKonfessionSplitting).Value;
+                        besteuerungsmerkmaleELStAM.Kirchensteuerabzug.ehegkonfessionSpecified = true;
                     }
                 }
                 lohnsteuerbescheinigung.Allgemein = personAllgemein;
@@ -527,36 +510,36 @@ namespace BraneZo.Controller
                 lohnsteuerbescheinigung.Dauer = lohnsteuerbescheinigungDauer;
                 lohnsteuerbescheinigung.Besteuerungsmerkmale = new BesteuerungsmerkmaleELStAM[]
                 {
-                    besteuerungsmerkmaleELStAM2
+                    besteuerungsmerkmaleELStAM
                 };
                 // KmId is built from the year, "LST", the tax ident (or the eTIN if there is
                 // none), the period start and end, the employer tax number, the personnel number
                 // and the current time to the minute. For example, "2024LST…" continues with
                 // "0103", "3103", the tax number, the personnel number and "202403171530".
-                string text6 = "";
+                string kmid = "";
                 if (personAllgemein.IdNr != null && personAllgemein.IdNr != "")
                 {
-                    text6 = text3 + "LST" + personAllgemein.IdNr.Trim();
+                    kmid = steuerjahr + "LST" + personAllgemein.IdNr.Trim();
                 }
                 else
                 {
-                    text6 = text3 + "LST" + personAllgemein.ETIN;
+                    kmid = steuerjahr + "LST" + personAllgemein.ETIN;
                 }
-                text6 = string.Concat(new string[]
+                kmid = string.Concat(new string[]
                 {
-                    text6,
+                    kmid,
                     lohnsteuerbescheinigungDauer.Anfang,
                     lohnsteuerbescheinigungDauer.Ende,
-                    text,
+                    steuerNr,
                     personAllgemein.Ordnungsmerkmal,
                     DateTime.Now.ToString("yyyyMMddHHmm")
                 });
-                if (spxElsterLStBsProxy2.kmID == null)
+                if (mitarbeiterdatum.kmID == null)
                 {
                     lohnsteuerbescheinigung.Anweisung = new LohnsteuerbescheinigungAnweisung
                     {
                         art = LohnsteuerbescheinigungAnweisungArt.Neu,
-                        KmId = text6
+                        KmId = kmid
                     };
                 }
                 else
@@ -564,8 +547,8 @@ namespace BraneZo.Controller
                     lohnsteuerbescheinigung.Anweisung = new LohnsteuerbescheinigungAnweisung
                     {
                         art = LohnsteuerbescheinigungAnweisungArt.Korrektur,
-                        KmId = text6,
-                        RefKmId = spxElsterLStBsProxy2.kmID
+                        KmId = kmid,
+                        RefKmId = mitarbeiterdatum.kmID
                     };
                     // The correction is refused when its new KmId equals the KmId it refers to,
                     // unless developer mode is on. Because the time stamp is part of the KmId,
@@ -576,164 +559,159 @@ namespace BraneZo.Controller
                         return;
                     }
                 }
-                AdressStrasseHandler adressStrasseHandler2 = new AdressStrasseHandler(spxElsterLStBsProxy2.SchuldnerStrasse);
+                AdressStrasseHandler adressStrasseHandler2 = new AdressStrasseHandler(mitarbeiterdatum.SchuldnerStrasse);
                 // Element names and values are two parallel arrays. They must be filled under the
                 // same conditions and in the same order, so that each name lines up with its
                 // value.
-                List<ItemsArbeitgeberAdresse> list6 = new List<ItemsArbeitgeberAdresse>
+                List<ItemsArbeitgeberAdresse> adrNamedVal = new List<ItemsArbeitgeberAdresse>
                 {
                     ItemsArbeitgeberAdresse.Str
                 };
                 if (adressStrasseHandler2.Hnr != "")
                 {
-                    list6.Add(ItemsArbeitgeberAdresse.Hausnummer);
+                    adrNamedVal.Add(ItemsArbeitgeberAdresse.Hausnummer);
                 }
                 if (adressStrasseHandler2.HnrZusatz != "")
                 {
-                    list6.Add(ItemsArbeitgeberAdresse.HNrZusatz);
+                    adrNamedVal.Add(ItemsArbeitgeberAdresse.HNrZusatz);
                 }
-                list6.Add(ItemsArbeitgeberAdresse.Ort);
+                adrNamedVal.Add(ItemsArbeitgeberAdresse.Ort);
                 // A missing employer country is treated as Germany.
-                if (spxElsterLStBsProxy2.SchuldnerLand == "DE" || spxElsterLStBsProxy2.SchuldnerLand == null)
+                if (mitarbeiterdatum.SchuldnerLand == "DE" || mitarbeiterdatum.SchuldnerLand == null)
                 {
-                    list6.Add(ItemsArbeitgeberAdresse.PLZ);
+                    adrNamedVal.Add(ItemsArbeitgeberAdresse.PLZ);
                 }
                 else
                 {
-                    list6.Add(ItemsArbeitgeberAdresse.AuslandsPLZ);
+                    adrNamedVal.Add(ItemsArbeitgeberAdresse.AuslandsPLZ);
                 }
-                List<object> list7 = new List<object>();
-                list7.Add(adressStrasseHandler2.Str);
+                List<object> adrVal = new List<object>();
+                adrVal.Add(adressStrasseHandler2.Str);
                 if (adressStrasseHandler2.Hnr != "")
                 {
-                    list7.Add(adressStrasseHandler2.Hnr);
+                    adrVal.Add(adressStrasseHandler2.Hnr);
                 }
                 if (adressStrasseHandler2.HnrZusatz != "")
                 {
-                    list7.Add(adressStrasseHandler2.HnrZusatz);
+                    adrVal.Add(adressStrasseHandler2.HnrZusatz);
                 }
-                list7.Add(spxElsterLStBsProxy2.SchuldnerOrt);
-                if (spxElsterLStBsProxy2.SchuldnerLand == "DE" || spxElsterLStBsProxy2.SchuldnerLand == null)
+                adrVal.Add(mitarbeiterdatum.SchuldnerOrt);
+                if (mitarbeiterdatum.SchuldnerLand == "DE" || mitarbeiterdatum.SchuldnerLand == null)
                 {
-                    list7.Add(spxElsterLStBsProxy2.SchuldnerPLZ);
+                    adrVal.Add(mitarbeiterdatum.SchuldnerPLZ);
                 }
                 else
                 {
-                    list7.Add(new AuslandsPLZ
+                    adrVal.Add(new AuslandsPLZ
                     {
-                        laenderkennzeichen = spxElsterLStBsProxy2.SchuldnerLand,
-                        Value = spxElsterLStBsProxy2.SchuldnerPLZ
+                        laenderkennzeichen = mitarbeiterdatum.SchuldnerLand,
+                        Value = mitarbeiterdatum.SchuldnerPLZ
                     });
                 }
                 ArbeitgeberAdresse arbeitgeberAdresse = new ArbeitgeberAdresse
                 {
-                    ItemsElementName = list6.ToArray(),
-                    Items = list7.ToArray()
+                    ItemsElementName = adrNamedVal.ToArray(),
+                    Items = adrVal.ToArray()
                 };
                 Arbeitgeber arbeitgeber = new Arbeitgeber
                 {
-                    ArbGName = ((spxElsterLStBsProxy2.SchuldnerName.Trim().Length > 60) ? spxElsterLStBsProxy2.SchuldnerName.Trim().Substring(0, 60).Trim() : spxElsterLStBsProxy2.SchuldnerName.Trim()).Replace(".", ""),
-                    ArbGFANr = text2,
-                    ArbGFAName = spxElsterLStBsProxy2.FinanzamtName.Trim(),
-                    ArbGStNr = text,
+                    ArbGName = ((mitarbeiterdatum.SchuldnerName.Trim().Length > 60) ? mitarbeiterdatum.SchuldnerName.Trim().Substring(0, 60).Trim() : mitarbeiterdatum.SchuldnerName.Trim()).Replace(".", ""),
+                    ArbGFANr = buFa,
+                    ArbGFAName = mitarbeiterdatum.FinanzamtName.Trim(),
+                    ArbGStNr = steuerNr,
                     Adresse = arbeitgeberAdresse
                 };
                 lohnsteuerbescheinigung.Besteuerungsgrundlagen = besteuerungsgrundlagen;
                 besteuerungsgrundlagen.Arbeitgeber = arbeitgeber;
-                besteuerungsgrundlagen.BruttoArbLohn = Convert.ToDecimal(spxElsterLStBsProxy2.Steuerbrutto);
-                besteuerungsgrundlagen.LSteuer = Convert.ToDecimal(spxElsterLStBsProxy2.Lst);
-                besteuerungsgrundlagen.Soli = Convert.ToDecimal(spxElsterLStBsProxy2.Soli);
-                besteuerungsgrundlagen.ArbgAnteilRenVers = Convert.ToDecimal(spxElsterLStBsProxy2.MitarbeiterRVAG);
-                besteuerungsgrundlagen.ArbnAnteilRenVers = Convert.ToDecimal(spxElsterLStBsProxy2.MitarbeiterRVAN);
-                besteuerungsgrundlagen.StFreiGeKrankVers = Convert.ToDecimal(spxElsterLStBsProxy2.STFreierAGZuschussGesetzKV);
-                besteuerungsgrundlagen.StFreiPrKrankVers = Convert.ToDecimal(spxElsterLStBsProxy2.STFreierAGZuschussPrivatKV);
-                besteuerungsgrundlagen.StFreiGePflegeVers = Convert.ToDecimal(spxElsterLStBsProxy2.STFreierAGZuschussPV);
-                besteuerungsgrundlagen.ArbnAnteilKrankVers = Convert.ToDecimal(spxElsterLStBsProxy2.KVAN);
-                besteuerungsgrundlagen.ArbnAnteilPflegVers = Convert.ToDecimal(spxElsterLStBsProxy2.PVAN);
-                besteuerungsgrundlagen.ArbnAnteilArblVers = Convert.ToDecimal(spxElsterLStBsProxy2.AVAN);
-                // `new decimal(1, 0, 0, false, 2)` is 0.01. Each insurance amount is marked as
+                besteuerungsgrundlagen.BruttoArbLohn = Convert.ToDecimal(mitarbeiterdatum.Steuerbrutto);
+                besteuerungsgrundlagen.LSteuer = Convert.ToDecimal(mitarbeiterdatum.Lst);
+                besteuerungsgrundlagen.Soli = Convert.ToDecimal(mitarbeiterdatum.Soli);
+                besteuerungsgrundlagen.ArbgAnteilRenVers = Convert.ToDecimal(mitarbeiterdatum.MitarbeiterRVAG);
+                besteuerungsgrundlagen.ArbnAnteilRenVers = Convert.ToDecimal(mitarbeiterdatum.MitarbeiterRVAN);
+                besteuerungsgrundlagen.StFreiGeKrankVers = Convert.ToDecimal(mitarbeiterdatum.STFreierAGZuschussGesetzKV);
+                besteuerungsgrundlagen.StFreiPrKrankVers = Convert.ToDecimal(mitarbeiterdatum.STFreierAGZuschussPrivatKV);
+                besteuerungsgrundlagen.StFreiGePflegeVers = Convert.ToDecimal(mitarbeiterdatum.STFreierAGZuschussPV);
+                besteuerungsgrundlagen.ArbnAnteilKrankVers = Convert.ToDecimal(mitarbeiterdatum.KVAN);
+                besteuerungsgrundlagen.ArbnAnteilPflegVers = Convert.ToDecimal(mitarbeiterdatum.PVAN);
+                besteuerungsgrundlagen.ArbnAnteilArblVers = Convert.ToDecimal(mitarbeiterdatum.AVAN);
+                // Each insurance amount is marked as
                 // specified only from one cent upward, so zero or negative amounts are left out of
                 // the XML. The amount fields themselves are always set.
-                besteuerungsgrundlagen.ArbgAnteilRenVersSpecified = (besteuerungsgrundlagen.ArbgAnteilRenVers >= new decimal(1, 0, 0, false, 2));
-                besteuerungsgrundlagen.ArbnAnteilRenVersSpecified = (besteuerungsgrundlagen.ArbnAnteilRenVers >= new decimal(1, 0, 0, false, 2));
-                besteuerungsgrundlagen.StFreiGeKrankVersSpecified = (besteuerungsgrundlagen.StFreiGeKrankVers >= new decimal(1, 0, 0, false, 2));
-                besteuerungsgrundlagen.StFreiPrKrankVersSpecified = (besteuerungsgrundlagen.StFreiPrKrankVers >= new decimal(1, 0, 0, false, 2));
-                besteuerungsgrundlagen.StFreiGePflegeVersSpecified = (besteuerungsgrundlagen.StFreiGePflegeVers >= new decimal(1, 0, 0, false, 2));
-                besteuerungsgrundlagen.ArbnAnteilKrankVersSpecified = (besteuerungsgrundlagen.ArbnAnteilKrankVers >= new decimal(1, 0, 0, false, 2));
-                besteuerungsgrundlagen.ArbnAnteilPflegVersSpecified = (besteuerungsgrundlagen.ArbnAnteilPflegVers >= new decimal(1, 0, 0, false, 2));
-                besteuerungsgrundlagen.ArbnAnteilArblVersSpecified = (besteuerungsgrundlagen.ArbnAnteilArblVers >= new decimal(1, 0, 0, false, 2));
-                DateTime? austritt;
+                besteuerungsgrundlagen.ArbgAnteilRenVersSpecified = (besteuerungsgrundlagen.ArbgAnteilRenVers >= 0.01m);
+                besteuerungsgrundlagen.ArbnAnteilRenVersSpecified = (besteuerungsgrundlagen.ArbnAnteilRenVers >= 0.01m);
+                besteuerungsgrundlagen.StFreiGeKrankVersSpecified = (besteuerungsgrundlagen.StFreiGeKrankVers >= 0.01m);
+                besteuerungsgrundlagen.StFreiPrKrankVersSpecified = (besteuerungsgrundlagen.StFreiPrKrankVers >= 0.01m);
+                besteuerungsgrundlagen.StFreiGePflegeVersSpecified = (besteuerungsgrundlagen.StFreiGePflegeVers >= 0.01m);
+                besteuerungsgrundlagen.ArbnAnteilKrankVersSpecified = (besteuerungsgrundlagen.ArbnAnteilKrankVers >= 0.01m);
+                besteuerungsgrundlagen.ArbnAnteilPflegVersSpecified = (besteuerungsgrundlagen.ArbnAnteilPflegVers >= 0.01m);
+                besteuerungsgrundlagen.ArbnAnteilArblVersSpecified = (besteuerungsgrundlagen.ArbnAnteilArblVers >= 0.01m);
                 // Taxable wage from earlier calendar years is reported only when the wage is not
                 // zero and either the exit year differs from the payout year or the row is flagged
                 // as a social plan payment. In both cases, the full taxable gross wage is
                 // reported.
-                if (spxElsterLStBsProxy2.Austritt != null && spxElsterLStBsProxy2.Steuerbrutto != 0.0)
+                if (mitarbeiterdatum.Austritt != null && mitarbeiterdatum.Steuerbrutto != 0.0)
                 {
-                    DateTime? dateTime3 = spxElsterLStBsProxy2.Austritt;
-                    austritt = dateTime3;
-                    int year = austritt.GetValueOrDefault().Year;
-                    dateTime3 = aus.datum;
-                    if (year != dateTime3.Value.Year)
+                    if (mitarbeiterdatum.Austritt.GetValueOrDefault().Year != aus.datum.Value.Year)
                     {
-                        besteuerungsgrundlagen.StPflichtArbLohnMKalJahr = Convert.ToDecimal(spxElsterLStBsProxy2.Steuerbrutto);
+                        besteuerungsgrundlagen.StPflichtArbLohnMKalJahr = Convert.ToDecimal(mitarbeiterdatum.Steuerbrutto);
                         besteuerungsgrundlagen.StPflichtArbLohnMKalJahrSpecified = true;
                     }
                 }
-                if (spxElsterLStBsProxy2.Sozialplan == 1 && spxElsterLStBsProxy2.Steuerbrutto != 0.0)
+                if (mitarbeiterdatum.Sozialplan == 1 && mitarbeiterdatum.Steuerbrutto != 0.0)
                 {
-                    besteuerungsgrundlagen.StPflichtArbLohnMKalJahr = Convert.ToDecimal(spxElsterLStBsProxy2.Steuerbrutto);
+                    besteuerungsgrundlagen.StPflichtArbLohnMKalJahr = Convert.ToDecimal(mitarbeiterdatum.Steuerbrutto);
                     besteuerungsgrundlagen.StPflichtArbLohnMKalJahrSpecified = true;
                 }
                 // Church tax for the employee is sent whenever a church tax deduction was built.
                 // Church tax for the spouse is sent only when the spouse's denomination is
                 // specified.
-                if (besteuerungsmerkmaleELStAM2.Kirchensteuerabzug != null)
+                if (besteuerungsmerkmaleELStAM.Kirchensteuerabzug != null)
                 {
-                    besteuerungsgrundlagen.ArbnKiSteuer = Convert.ToDecimal(spxElsterLStBsProxy2.MitarbeiterKirchensteuerAN);
+                    besteuerungsgrundlagen.ArbnKiSteuer = Convert.ToDecimal(mitarbeiterdatum.MitarbeiterKirchensteuerAN);
                     besteuerungsgrundlagen.ArbnKiSteuerSpecified = true;
                 }
-                if (besteuerungsmerkmaleELStAM2.Kirchensteuerabzug != null && besteuerungsmerkmaleELStAM2.Kirchensteuerabzug.ehegkonfessionSpecified)
+                if (besteuerungsmerkmaleELStAM.Kirchensteuerabzug != null && besteuerungsmerkmaleELStAM.Kirchensteuerabzug.ehegkonfessionSpecified)
                 {
-                    besteuerungsgrundlagen.EhegKiSteuer = Convert.ToDecimal(spxElsterLStBsProxy2.MitarbeiterKirchensteuerEG);
+                    besteuerungsgrundlagen.EhegKiSteuer = Convert.ToDecimal(mitarbeiterdatum.MitarbeiterKirchensteuerEG);
                     besteuerungsgrundlagen.EhegKiSteuerSpecified = true;
                 }
-                list2.Add(lohnsteuerbescheinigung);
+                lstbs.Add(lohnsteuerbescheinigung);
                 // One detail row is logged per certificate. It holds the new KmId, the referenced
                 // KmId and the ticket of the block that the certificate lands in.
                 txElsterSentLStBs txElsterSentLStBs = new txElsterSentLStBs
                 {
-                    tblPersonal_PK = spxElsterLStBsProxy2.MitarbeiterPK,
-                    Brutto = spxElsterLStBsProxy2.Steuerbrutto,
-                    Lohnsteuer = spxElsterLStBsProxy2.Lst,
-                    Soli = spxElsterLStBsProxy2.Soli,
-                    Steuerklasse = spxElsterLStBsProxy2.MitarbeiterSteuerklasse.ToString(),
-                    Kirchensteuermerkmale = spxElsterLStBsProxy2.MitarbeiterKonfessionSplitting,
-                    Kinderfreibeträge = spxElsterLStBsProxy2.MitarbeiterKinder,
+                    tblPersonal_PK = mitarbeiterdatum.MitarbeiterPK,
+                    Brutto = mitarbeiterdatum.Steuerbrutto,
+                    Lohnsteuer = mitarbeiterdatum.Lst,
+                    Soli = mitarbeiterdatum.Soli,
+                    Steuerklasse = mitarbeiterdatum.MitarbeiterSteuerklasse.ToString(),
+                    Kirchensteuermerkmale = mitarbeiterdatum.MitarbeiterKonfessionSplitting,
+                    Kinderfreibeträge = mitarbeiterdatum.MitarbeiterKinder,
                     eTin = person.ETIN(),
-                    Geburtsdatum = spxElsterLStBsProxy2.MitarbeiterGeburtsdatum,
-                    Name = spxElsterLStBsProxy2.MitarbeiterNachname,
-                    Vorname = spxElsterLStBsProxy2.MitarbeiterVorname,
-                    Strasse = spxElsterLStBsProxy2.MitarbeiterStrasse,
+                    Geburtsdatum = mitarbeiterdatum.MitarbeiterGeburtsdatum,
+                    Name = mitarbeiterdatum.MitarbeiterNachname,
+                    Vorname = mitarbeiterdatum.MitarbeiterVorname,
+                    Strasse = mitarbeiterdatum.MitarbeiterStrasse,
                     Hausnummer = (elsterAdresse.Hausnummer ?? ""),
                     HausnummerZusatz = (elsterAdresse.HNrZusatz ?? ""),
-                    PLZ = spxElsterLStBsProxy2.MitarbeiterPLZ,
-                    Ort = spxElsterLStBsProxy2.MitarbeiterOrt,
-                    Land = spxElsterLStBsProxy2.MitarbeiterLand,
-                    kmID = text6,
-                    refKmID = spxElsterLStBsProxy2.kmID,
-                    NutzdatenTicket = new int?(num),
-                    ElsterBundesland = spxElsterLStBsProxy2.BundeslandElsterKuerzel,
-                    IdNr = spxElsterLStBsProxy2.SteuerIdent,
-                    Ordnungsmerkmal = spxElsterLStBsProxy2.MitarbeiterPersonalnummer,
-                    Finanzamt4stellig = spxElsterLStBsProxy2.FinanzamtBufa,
-                    Geschlecht = spxElsterLStBsProxy2.MitarbeiterGeschlecht
+                    PLZ = mitarbeiterdatum.MitarbeiterPLZ,
+                    Ort = mitarbeiterdatum.MitarbeiterOrt,
+                    Land = mitarbeiterdatum.MitarbeiterLand,
+                    kmID = kmid,
+                    refKmID = mitarbeiterdatum.kmID,
+                    NutzdatenTicket = nutzdatenTicket,
+                    ElsterBundesland = mitarbeiterdatum.BundeslandElsterKuerzel,
+                    IdNr = mitarbeiterdatum.SteuerIdent,
+                    Ordnungsmerkmal = mitarbeiterdatum.MitarbeiterPersonalnummer,
+                    Finanzamt4stellig = mitarbeiterdatum.FinanzamtBufa,
+                    Geschlecht = mitarbeiterdatum.MitarbeiterGeschlecht
                 };
-                observableCollection.Add(txElsterSentLStBs);
+                elsterSentLstbs.Add(txElsterSentLStBs);
             }
-            // `list2` is still null when no row was processed, for example because every row was
+            // `lstbs` is still null when no row was processed, for example because every row was
             // deselected or skipped in this pass. In that case nothing is validated, sent or
             // logged.
-            if (list2 != null)
+            if (lstbs != null)
             {
                 // Closes the last open block. The loop closes a block only on a change of state,
                 // so the last block must be closed here.
@@ -742,7 +720,7 @@ namespace BraneZo.Controller
                 {
                     DatenLieferant = elsterConfig.DatenuebermittlerName + ";" + elsterConfig.DatenuebermittlerEmail,
                     version = NutzdatenHeaderVersion.Item11,
-                    NutzdatenTicket = (num++).ToString(),
+                    NutzdatenTicket = (nutzdatenTicket++).ToString(),
                     Hersteller = new NDH_HerstellerCType
                     {
                         ProduktName = ElsterKonstanten.PRODUCT_NAME,
@@ -751,7 +729,7 @@ namespace BraneZo.Controller
                     Empfaenger = new NDH_Empfaenger
                     {
                         id = EmpfaengerIDS.L,
-                        Value = uniqueIdentifierOfPerson
+                        Value = bundeslandZustFa
                     },
                     Zusatz = new NDH_ZusatzCType
                     {
@@ -763,14 +741,14 @@ namespace BraneZo.Controller
                 };
                 nutzdatenblock2.Nutzdaten = new Nutzdaten
                 {
-                    Items = list2.ToArray()
+                    Items = lstbs.ToArray()
                 };
                 nutzdatenblock = nutzdatenblock2;
-                list3.Add(nutzdatenblock);
+                nutzdatenblocks.Add(nutzdatenblock);
                 StringBuilder stringBuilder = new StringBuilder();
                 // Every certificate is checked before anything is handed to ERiC. A single failure
                 // stops the run and no transfer is created.
-                foreach (Nutzdatenblock nutzdatenblock3 in list3)
+                foreach (Nutzdatenblock nutzdatenblock3 in nutzdatenblocks)
                 {
                     foreach (Lohnsteuerbescheinigung lohnsteuerbescheinigung2 in nutzdatenblock3.Nutzdaten.Items)
                     {
@@ -788,43 +766,43 @@ namespace BraneZo.Controller
                 }
                 // The second pass marks the log row as done and links it to the first pass's log
                 // row through the stored reference.
-                if (vault.Step == ElsterLStBesch.Vault.EnumStep.Second)
+                if (vault.Step == Vault.EnumStep.Second)
                 {
-                    txElsterLogSent.erledigt = new bool?(true);
+                    txElsterLogSent.erledigt = true;
                     txElsterLogSent.SendeStatus = "midref=" + vault.Reference;
                 }
                 datenTeil = new DatenTeil();
-                datenTeil.Nutzdatenblock = list3.ToArray();
-                string elsterLohnNamespace = ElsterLStBesch.getElsterLohnNamespace(text3);
+                datenTeil.Nutzdatenblock = nutzdatenblocks.ToArray();
+                string elsterLohnNamespace = getElsterLohnNamespace(steuerjahr);
                 // The serializer writes a placeholder namespace, which is swapped here for the
                 // namespace of the tax year. The xsi and xsd declarations on the root element are
                 // removed as well.
-                string text7 = ElsterLStBesch.GetSerialized(datenTeil).Replace("www.elsterlohn.de/20yy-0x/XMLSchema", elsterLohnNamespace);
-                text7 = text7.Replace("<DatenTeil xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">", "<DatenTeil>");
-                string text8;
-                string text9;
-                eric_fehlercode eRIC_FEHLERCODE = eric.CreateTH(text7, "ElsterLohn", "LStB", "send-Auth", elsterConfig.Testmarker ? "220000000" : null, ElsterKonstanten.HERSTELLER_ID, elsterConfig.DatenuebermittlerName + ";" + elsterConfig.DatenuebermittlerEmail, ElsterKonstanten.PRODUCT_VERSION_FRONTEND, pOZpublicKey, out text8, out text9);
-                if (eRIC_FEHLERCODE != eric_fehlercode.ERIC_OK)
+                string xmltext = GetSerialized(datenTeil).Replace("www.elsterlohn.de/20yy-0x/XMLSchema", elsterLohnNamespace);
+                xmltext = xmltext.Replace("<DatenTeil xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">", "<DatenTeil>");
+                string transferXml;
+                string fehlertext;
+                eric_fehlercode fehlercode = eric.CreateTH(xmltext, "ElsterLohn", "LStB", "send-Auth", elsterConfig.Testmarker ? "220000000" : null, ElsterKonstanten.HERSTELLER_ID, elsterConfig.DatenuebermittlerName + ";" + elsterConfig.DatenuebermittlerEmail, ElsterKonstanten.PRODUCT_VERSION_FRONTEND, publicKey, out transferXml, out fehlertext);
+                if (fehlercode != eric_fehlercode.ERIC_OK)
                 {
-                    resultHandler("Fehler im ERIC-Modul beim Erstellen des Transferheaders Fehlernummer: " + eRIC_FEHLERCODE.ToString() + " Fehlertext:" + text9 + "\nEs wurde keine Meldung erzeugt!");
+                    resultHandler("Fehler im ERIC-Modul beim Erstellen des Transferheaders Fehlernummer: " + fehlercode.ToString() + " Fehlertext:" + fehlertext + "\nEs wurde keine Meldung erzeugt!");
                     Eric.CloseEric();
                     return;
                 }
                 // The transfer header is checked against the schema, and the outcome decides the
                 // log error code.
-                eRIC_FEHLERCODE = eric.CheckXML("ElsterLohn", text8, out text9);
-                switch (eRIC_FEHLERCODE)
+                fehlercode = eric.CheckXML("ElsterLohn", transferXml, out fehlertext);
+                switch (fehlercode)
                 {
                     case eric_fehlercode.ERIC_OK:
-                        txElsterLogSent.ElsterXml = text8;
-                        txElsterLogSent.ErrCode = new int?(0);
+                        txElsterLogSent.ElsterXml = transferXml;
+                        txElsterLogSent.ErrCode = 0;
                         break;
                     case eric_fehlercode.ERIC_GLOBAL_UNKNOWN_PARAMETER_ERROR:
-                        txElsterLogSent.ErrCode = new int?(109);
+                        txElsterLogSent.ErrCode = 109;
                         resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eric_fehlercode.ERIC_GLOBAL_UNKNOWN_PARAMETER_ERROR.ToString());
                         break;
                     case eric_fehlercode.ERIC_GLOBAL_FUNKTION_NICHT_UNTERSTUETZT:
-                        txElsterLogSent.ErrCode = new int?(109);
+                        txElsterLogSent.ErrCode = 109;
                         resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eric_fehlercode.ERIC_GLOBAL_FUNKTION_NICHT_UNTERSTUETZT.ToString());
                         break;
                     // When schema validation fails, the generated XML is written to a dump file
@@ -833,28 +811,28 @@ namespace BraneZo.Controller
                     // still logged.
                     case eric_fehlercode.ERIC_IO_READER_SCHEMA_VALIDIERUNGSFEHLER:
                     {
-                        string text10 = DateTime.Now.ToString("yyyy-MM-dd");
-                        string text11 = ElsterConfig.getElsterHomePath() + "\\LstBDump_" + text10 + ".xml";
-                        if (File.Exists(text11))
+                        string datum = DateTime.Now.ToString("yyyy-MM-dd");
+                        string dumpFile = ElsterConfig.getElsterHomePath() + "\\LstBDump_" + datum + ".xml";
+                        if (File.Exists(dumpFile))
                         {
-                            File.Delete(text11);
+                            File.Delete(dumpFile);
                         }
-                        ElsterLStBesch.writeXMLStringToFile(text8, text11, "UTF-8");
-                        string readableValidationResult = ElsterLStBesch.GetReadableValidationResult(text9, text8);
-                        stringBuilder.Append("\n\nValidierungsfehler\n" + readableValidationResult + "\nAusführlicher Fehlertext:\n" + text9);
-                        if (vault.Step != ElsterLStBesch.Vault.EnumStep.Second)
+                        writeXMLStringToFile(transferXml, dumpFile, "UTF-8");
+                        string readableValidationResult = GetReadableValidationResult(fehlertext, transferXml);
+                        stringBuilder.Append("\n\nValidierungsfehler\n" + readableValidationResult + "\nAusführlicher Fehlertext:\n" + fehlertext);
+                        if (vault.Step != Vault.EnumStep.Second)
                         {
                             resultHandler(stringBuilder.ToString());
                         }
-                        txElsterLogSent.ElsterXml = text8;
-                        txElsterLogSent.ErrCode = new int?(100);
+                        txElsterLogSent.ElsterXml = transferXml;
+                        txElsterLogSent.ErrCode = 100;
                         break;
                     }
                     // Any other ERiC error is reported to the user, and the log row is saved with
                     // error code 109 like the two unknown-error codes above, without an XML.
                     default:
-                        resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eRIC_FEHLERCODE.ToString() + " Fehlertext:" + text9);
-                        txElsterLogSent.ErrCode = new int?(109);
+                        resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + fehlercode.ToString() + " Fehlertext:" + fehlertext);
+                        txElsterLogSent.ErrCode = 109;
                         break;
                 }
             }
@@ -871,7 +849,7 @@ namespace BraneZo.Controller
                 context.SaveChanges();
                 // After the first pass, the new log row's key is kept in the vault. The second
                 // pass writes it into its log row as "midref=".
-                if (vault.Step == ElsterLStBesch.Vault.EnumStep.First)
+                if (vault.Step == Vault.EnumStep.First)
                 {
                     vault.Reference = txElsterLogSent.PK.ToString();
                 }
