@@ -255,14 +255,8 @@ namespace BraneZo.Controller
                     // cannot be addressed, so the whole run stops.
                     if (bundeslandZustFa == null)
                     {
-                        resultHandler(string.Concat(new string[]
-                        {
-                            "Für Mitarbeiter (Personalnummer)",
-                            mitarbeiterdatum.MitarbeiterPersonalnummer,
-                            "(",
-                            mitarbeiterdatum.MitarbeiterNachname,
-                            ") konnte kein Bundesland zugeordnet werden. Prüfen Sie Ort/PLZ!"
-                        }));
+                        resultHandler("Für Mitarbeiter (Personalnummer)" + mitarbeiterdatum.MitarbeiterPersonalnummer + "(" + mitarbeiterdatum.MitarbeiterNachname
+                            + ") konnte kein Bundesland zugeordnet werden. Prüfen Sie Ort/PLZ!");
                         return;
                     }
                 }
@@ -305,7 +299,6 @@ namespace BraneZo.Controller
                 }
                 Lohnsteuerbescheinigung lohnsteuerbescheinigung = new Lohnsteuerbescheinigung();
                 Besteuerungsgrundlagen besteuerungsgrundlagen = new Besteuerungsgrundlagen();
-                LohnsteuerbescheinigungAnweisung lohnsteuerbescheinigungAnweisung = new LohnsteuerbescheinigungAnweisung();
                 // When the two-pass split is enabled, a missing tax ident is not reported as an
                 // error, because the second pass sends those certificates on purpose.
                 lohnsteuerbescheinigung.CheckIfSteuerIdentIsGiven = !elsterConfig.SplitBescheinigungenOhneIdent;
@@ -525,15 +518,8 @@ namespace BraneZo.Controller
                 {
                     kmid = steuerjahr + "LST" + personAllgemein.ETIN;
                 }
-                kmid = string.Concat(new string[]
-                {
-                    kmid,
-                    lohnsteuerbescheinigungDauer.Anfang,
-                    lohnsteuerbescheinigungDauer.Ende,
-                    steuerNr,
-                    personAllgemein.Ordnungsmerkmal,
-                    DateTime.Now.ToString("yyyyMMddHHmm")
-                });
+                kmid = kmid + lohnsteuerbescheinigungDauer.Anfang + lohnsteuerbescheinigungDauer.Ende + steuerNr
+                    + personAllgemein.Ordnungsmerkmal + DateTime.Now.ToString("yyyyMMddHHmm");
                 if (mitarbeiterdatum.kmID == null)
                 {
                     lohnsteuerbescheinigung.Anweisung = new LohnsteuerbescheinigungAnweisung
@@ -748,13 +734,13 @@ namespace BraneZo.Controller
                 StringBuilder stringBuilder = new StringBuilder();
                 // Every certificate is checked before anything is handed to ERiC. A single failure
                 // stops the run and no transfer is created.
-                foreach (Nutzdatenblock nutzdatenblock3 in nutzdatenblocks)
+                foreach (Nutzdatenblock nd in nutzdatenblocks)
                 {
-                    foreach (Lohnsteuerbescheinigung lohnsteuerbescheinigung2 in nutzdatenblock3.Nutzdaten.Items)
+                    foreach (Lohnsteuerbescheinigung lstbd in nd.Nutzdaten.Items)
                     {
-                        if (!lohnsteuerbescheinigung2.check(false))
+                        if (!lstbd.check(false))
                         {
-                            stringBuilder.Append(lohnsteuerbescheinigung2.Fehlermeldungen());
+                            stringBuilder.Append(lstbd.Fehlermeldungen());
                         }
                     }
                 }
