@@ -34,7 +34,7 @@ namespace BraneZo.Controller
             eric_fehlercode ret;
             bool first_warn = true;
             bool bestaetigung_warn = true;
-            string by = "";
+            string steuerjahr = "";
             string schema_datei = "";
             string skipReasonMitarbeiter = "";
             const string t_verfahren = "ElsterLohn";
@@ -129,7 +129,7 @@ namespace BraneZo.Controller
 
                 // Funktion zur Prüfung der Steuer-ID übergeben
 
-                XmlDefs.Basis.Lohnsteuerbescheinigung.checkSteuerIdHandler = new XmlDefs.Basis.Lohnsteuerbescheinigung.delegateCheckSteuerID(
+                Lohnsteuerbescheinigung.checkSteuerIdHandler = new Lohnsteuerbescheinigung.delegateCheckSteuerID(
                     s => { return eric.PruefeSteuerId(s); }
                     );
 
@@ -149,13 +149,13 @@ namespace BraneZo.Controller
                 elster_protokoll.PublicKey = public_key;
 
                 int prog_value = 1;
-                int prog_full = 0;
+                int anzahl_korrekturen = 0;
 
                 List<Korrekturbuchung> match_for_korr = new List<Korrekturbuchung>();
                 var korrekturauswahl = new List<ElsterGUI.Model.MeldungAnzeige>();
                 
                 // Correction detection and the selection dialog run only in the first pass. In the
-                // second pass prog_full stays 0, so nothing is filtered and no corrections are
+                // second pass anzahl_korrekturen stays 0, so nothing is filtered and no corrections are
                 // marked.
                 if (vault.Step == Vault.EnumStep.First)
                 {
@@ -166,13 +166,13 @@ namespace BraneZo.Controller
                         resultHandler("Es wurden Korrekturen festgestellt. Die Verarbeitung kann bis zu einigen Minuten dauern. Bitte brechen Sie das Programm nicht ab!");
                     }
 
-                    prog_full = 0;
+                    anzahl_korrekturen = 0;
                     var last = Guid.Empty;
                     foreach (var mitarbeiterdatum in mitarbeiterdaten)
                     {
                         ElsterGUI.Model.MeldungAnzeige ma_anzeige = new ElsterGUI.Model.MeldungAnzeige();
-                        (ma_anzeige).Mitarbeiter = $"{mitarbeiterdatum.MitarbeiterNachname}, {mitarbeiterdatum.MitarbeiterVorname}";
-                        (ma_anzeige).Personalnummer = mitarbeiterdatum.MitarbeiterPersonalnummer;
+                        ma_anzeige.Mitarbeiter = $"{mitarbeiterdatum.MitarbeiterNachname}, {mitarbeiterdatum.MitarbeiterVorname}";
+                        ma_anzeige.Personalnummer = mitarbeiterdatum.MitarbeiterPersonalnummer;
                         int korr_buchungen = 0;
 
                         string kmid_original = "";
@@ -310,7 +310,7 @@ namespace BraneZo.Controller
                             ma_anzeige.selected = false;
                             ma_anzeige.status = "Korrektur";
                             ma_anzeige.tooltip = $"Ticket {ts_original}, KmID {kmid_original}";
-                            prog_full++;
+                            anzahl_korrekturen++;
                             match_for_korr.Add(new Korrekturbuchung() { personalnummer = mitarbeiterdatum.MitarbeiterPersonalnummer, kmid = kmid_original });
 
                         }
@@ -324,7 +324,7 @@ namespace BraneZo.Controller
                     }
                     // The dialog appears only when at least one correction was found. Otherwise
                     // every record keeps selected = true and is sent as new.
-                    if (prog_full>0)
+                    if (anzahl_korrekturen>0)
                     { 
                         var window = new ElsterGUI.View.WindowMeldungenAnzeigen(korrekturauswahl);
                         window.ShowDialog();
@@ -336,9 +336,9 @@ namespace BraneZo.Controller
 
                     }
 
-                    if (prog_full>0)
+                    if (anzahl_korrekturen>0)
                     {
-                        var sum_ok = korrekturauswahl.Cast<ElsterGUI.Model.MeldungAnzeige>().Where(item => item.selected).Count();
+                        var sum_ok = korrekturauswahl.Where(item => item.selected).Count();
                         resultHandler($"Es werden {sum_ok} Sätze gesendet!");
                     }
 
@@ -353,7 +353,7 @@ namespace BraneZo.Controller
                     skipReasonMitarbeiter = "";
 
                     // nicht angekreuzte überspringen
-                    if (prog_full > 0 && korrekturauswahl.Cast<ElsterGUI.Model.MeldungAnzeige>().Any(item => item.Personalnummer == mitarbeiterdatum.MitarbeiterPersonalnummer && !item.selected))
+                    if (anzahl_korrekturen > 0 && korrekturauswahl.Any(item => item.Personalnummer == mitarbeiterdatum.MitarbeiterPersonalnummer && !item.selected))
                         continue;
 
                     vault.TotalCount++;
@@ -386,10 +386,10 @@ namespace BraneZo.Controller
                     // The tax year and schema path are fixed by the first record actually
                     // processed. Every later record must have the same Steuerjahr, or the run
                     // stops.
-                    if (by == "")
+                    if (steuerjahr == "")
                     {
-                        by = mitarbeiterdatum.Steuerjahr.ToString("0000");
-                        schema_datei = elsterDir+ "\\Schemata\\" + by + "\\elster0810_elo_extern.xsd";
+                        steuerjahr = mitarbeiterdatum.Steuerjahr.ToString("0000");
+                        schema_datei = elsterDir+ "\\Schemata\\" + steuerjahr + "\\elster0810_elo_extern.xsd";
                         elster_protokoll.SteuerJahr = mitarbeiterdatum.von.GetValueOrDefault().Year;
                         elster_protokoll.SteuerMonat = mitarbeiterdatum.von.GetValueOrDefault().Month;
                     }
@@ -397,7 +397,7 @@ namespace BraneZo.Controller
                     // needs an entry here, a case in the switch and a namespace in
                     // getElsterLohnNamespace.
                     var jahr_list = new[] { "2024", "2023", "2022", "2021", "2020", "2019", "2018", "2017", "2016" };
-                    if (!jahr_list.Contains(by))
+                    if (!jahr_list.Contains(steuerjahr))
                     {
                         resultHandler("Ungültiges Steuerjahr!");
                         return;
@@ -501,13 +501,13 @@ namespace BraneZo.Controller
                             SteuerNr = SteuerNr.Substring(0,4) + "0" + SteuerNr.Substring(4);
                             // Prüfung der Steuernummer
                             eric_fehlercode ret2 = eric.CheckBuFaNummer(SteuerNr);
-                            if (ret2 != BraneZo.EricModule.eric_fehlercode.ERIC_OK)
+                            if (ret2 != eric_fehlercode.ERIC_OK)
                             {
                                 resultHandler("Prüfung der Steuernummer ist fehlgeschlagen. Bitte prüfen Sie Steuernummer (vor Eröffnung) sowie das Bundesland in den Verfahrensdaten!");
                                 return;
                             }
                             ret2 = eric.PruefeSteuernummer(SteuerNr);
-                            if (ret2 != BraneZo.EricModule.eric_fehlercode.ERIC_OK)
+                            if (ret2 != eric_fehlercode.ERIC_OK)
                             {
                                 resultHandler("Prüfung der Steuernummer ist fehlgeschlagen. Bitte prüfen Sie Steuernummer (vor Eröffnung) sowie das Bundesland in den Verfahrensdaten!");
                                 return;
@@ -532,8 +532,8 @@ namespace BraneZo.Controller
                             dauer.jahr = LohnsteuerbescheinigungJahr.Item2019;
                         }
 
-                        ErrorLogger.GetErrorLogger().logInfo("Steuerjahr: " + by.ToString());
-                        switch (by)
+                        ErrorLogger.GetErrorLogger().logInfo("Steuerjahr: " + steuerjahr);
+                        switch (steuerjahr)
                         {
                             case "2016":
 
@@ -582,7 +582,7 @@ namespace BraneZo.Controller
                         }
                         // Compares against the unpadded year string. This matches the "0000"
                         // format for four-digit years.
-                        if (by != mitarbeiterdatum.Steuerjahr.ToString())
+                        if (steuerjahr != mitarbeiterdatum.Steuerjahr.ToString())
                         {
                             resultHandler("Steuerjahr nicht eindeutig! Sie können nicht mehrere Steuerjahre übersenden!");
                             return;
@@ -655,8 +655,8 @@ namespace BraneZo.Controller
                                             resultHandler($"Mitarbeiter { mitarbeiterdatum.MitarbeiterPersonalnummer} Ungültige PLZ (Portugal)!");
                                             return;
                                         }
-                                        int dummy;
-                                        if (Int32.TryParse(mitarbeiterdatum.MitarbeiterOrt.Substring(0, 3), out dummy))
+                                        int plzZusatz;
+                                        if (Int32.TryParse(mitarbeiterdatum.MitarbeiterOrt.Substring(0, 3), out plzZusatz))
                                         {
 
                                             adr1.PLZ = new AuslandsPLZ()
@@ -692,7 +692,7 @@ namespace BraneZo.Controller
 
                             person = new Person()
                             {
-                                geschlecht = (PersonGeschlecht)(mitarbeiterdatum.MitarbeiterGeschlecht.ToUpper() == "M" ? 0 : 1),
+                                geschlecht = mitarbeiterdatum.MitarbeiterGeschlecht.ToUpper() == "M" ? PersonGeschlecht.M : PersonGeschlecht.W,
                                 Geburtsdatum = mitarbeiterdatum.MitarbeiterGeburtsdatum.ToString("yyyyMMdd"),
                                 Adresse = adr1,
                                 Familienname = fn1
@@ -712,7 +712,7 @@ namespace BraneZo.Controller
                             };
                             // The eTIN is only written for years before 2021. It is still computed
                             // for the log row below.
-                            if ((int)dauer.jahr < (int)LohnsteuerbescheinigungJahr.Item2021)
+                            if (dauer.jahr < LohnsteuerbescheinigungJahr.Item2021)
                             {
                                 allg.ETIN = person.ETIN();
                             }
@@ -785,11 +785,11 @@ namespace BraneZo.Controller
                             lstb.Besteuerungsmerkmale = new BesteuerungsmerkmaleELStAM[] { best };
                             if (allg.IdNr != null && allg.IdNr != "")
                             {
-                                kmid = by + "LST" + allg.IdNr.Trim();
+                                kmid = steuerjahr + "LST" + allg.IdNr.Trim();
                             }
                             else
                             {
-                                kmid = by + "LST" + allg.ETIN;
+                                kmid = steuerjahr + "LST" + allg.ETIN;
                             }
 
                             // The KmID is built from tax year, IdNr (or eTIN), period, tax number,
@@ -1316,7 +1316,7 @@ namespace BraneZo.Controller
                     datenteil = new DatenTeil();
                     datenteil.Nutzdatenblock = nutzdatenblocks.ToArray();
 
-                    string ns_replace = getElsterLohnNamespace(by);
+                    string ns_replace = getElsterLohnNamespace(steuerjahr);
                     // The serializer writes a generic namespace that is replaced with the one for
                     // the tax year. The xsi/xsd declarations are removed afterwards, so the root
                     // element must match that exact string.
