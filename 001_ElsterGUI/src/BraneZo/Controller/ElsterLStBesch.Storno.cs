@@ -29,8 +29,8 @@ namespace BraneZo.Controller
         {
             string sNutzbDT_Blatt = "";
             string sNutzbDT_BLOCK = "";
-            string bundesland = sendungsprotokoll.Steuernummer;
-            EricModule.eric_fehlercode ret;
+            string steuernummer = sendungsprotokoll.Steuernummer;
+            eric_fehlercode ret;
             string curBundesland = "";
             int intTicketNr = 1;
             string sWorkingDir = System.IO.Path.GetDirectoryName(
@@ -101,7 +101,7 @@ namespace BraneZo.Controller
                 return;
             }
 
-            List<StornierungCType> datenlieferant = null;
+            List<StornierungCType> stornierungen = null;
 
             //sendungsprotokoll neu anlegen und mit zu erstellender xml betanken
             txElsterLogSent logValuesDT = new txElsterLogSent
@@ -131,7 +131,7 @@ namespace BraneZo.Controller
                 {
                     // A block for the previous state is closed only when a new state starts. The
                     // last state is closed after the loop.
-                    if (datenlieferant != null)
+                    if (stornierungen != null)
                     {
                         Nutzdatenblock nutzb = new Nutzdatenblock()
                           {
@@ -148,11 +148,11 @@ namespace BraneZo.Controller
                                    ProduktVersion = BraneZo.Helper.ElsterKonstanten.PRODUCT_VERSION_FRONTEND
                                   }
                               },
-                              Nutzdaten = new Nutzdaten { Items = datenlieferant.ToArray() }
+                              Nutzdaten = new Nutzdaten { Items = stornierungen.ToArray() }
                           };
                         nutzbDTBlock.Add(nutzb);
                     }
-                    datenlieferant = new List<StornierungCType>();
+                    stornierungen = new List<StornierungCType>();
                     // The trimmed value is stored and compared above, so padded values of one
                     // state stay in one block.
                     curBundesland = dataRec.ElsterBundesland?.Trim();
@@ -191,7 +191,7 @@ namespace BraneZo.Controller
                 // Steuernummer, Ordnungsmerkmal and the current minute. Two runs in the same
                 // minute give the same KmId.
                 kmId = kmId
-                            + zeitraumVonStr + zeitraumBisStr + bundesland
+                            + zeitraumVonStr + zeitraumBisStr + steuernummer
                             + dataRec.Ordnungsmerkmal
                             + DateTime.Now.ToString("yyyyMMddHHmm");
 
@@ -218,7 +218,7 @@ namespace BraneZo.Controller
                     Ordnungsmerkmal = dataRec.Ordnungsmerkmal
                 };
 
-                datenlieferant.Add(stornierungDT);
+                stornierungen.Add(stornierungDT);
 
                 //txElsterSentLStBs erstellen
                 txElsterSentLStBs txSent = new txElsterSentLStBs()
@@ -255,7 +255,7 @@ namespace BraneZo.Controller
 
             }
 
-            if (datenlieferant != null)
+            if (stornierungen != null)
             {
                 Nutzdatenblock nutzb = new Nutzdatenblock()
                 {
@@ -273,7 +273,7 @@ namespace BraneZo.Controller
 
                         }
                     },
-                    Nutzdaten = new Nutzdaten { Items = datenlieferant.ToArray() }
+                    Nutzdaten = new Nutzdaten { Items = stornierungen.ToArray() }
                 };
                 nutzbDTBlock.Add(nutzb);
             }
@@ -300,7 +300,7 @@ namespace BraneZo.Controller
                 return;
             }
 
-            ret = eric.CheckXML("ElsterLohn", sNutzbDT_BLOCK, out string validationresultXMLСheck);
+            ret = eric.CheckXML("ElsterLohn", sNutzbDT_BLOCK, out string validationresultXMLCheck);
 
             // Error codes not listed here are reported and saved with ErrCode 109 and without
             // ElsterXml, like the two unknown-error codes.
@@ -335,17 +335,17 @@ namespace BraneZo.Controller
 
                     writeXMLStringToFile(sNutzbDT_BLOCK, filepath, "UTF-8");
 
-                    string validationResultContent = GetReadableValidationResult(validationresultXMLСheck, sNutzbDT_BLOCK);
+                    string validationResultContent = GetReadableValidationResult(validationresultXMLCheck, sNutzbDT_BLOCK);
 
                     resultHandler?.Invoke("Validierungsfehler\n\n" + validationResultContent
-                    + "\n\nAusführlicher Fehlertext:\n" + validationresultXMLСheck + "\n\n" + filepath);
+                    + "\n\nAusführlicher Fehlertext:\n" + validationresultXMLCheck + "\n\n" + filepath);
 
                     logValuesDT.ElsterXml = sNutzbDT_BLOCK;
                     logValuesDT.ErrCode = 100;
                     break;
 
                 default:
-                    resultHandler.Invoke("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + ret + " Fehlertext:" + validationresultXMLСheck);
+                    resultHandler.Invoke("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + ret + " Fehlertext:" + validationresultXMLCheck);
                     logValuesDT.ErrCode = 109;
                     break;
             }
