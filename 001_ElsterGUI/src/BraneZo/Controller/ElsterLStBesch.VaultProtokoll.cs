@@ -187,7 +187,6 @@ namespace BraneZo.Controller
             d = DateTime.Now;
             anfrageFilter.bis = d.ToString("yyyyMMdd");
             datenabholung.Item_Typ = anfrageFilter;
-            var ergebnisDatenabholung = datenabholung;
             // Achtung Produktversion hat programmspezifisch zu sein
             var nh = new NutzdatenHeader()
             {
@@ -201,7 +200,7 @@ namespace BraneZo.Controller
             var nd = new Nutzdatenblock()
             {
                 NutzdatenHeader = nh,
-                Nutzdaten = new Nutzdaten() { Datenabholung = ergebnisDatenabholung },
+                Nutzdaten = new Nutzdaten() { Datenabholung = datenabholung },
             };
             datenteil.Nutzdatenblock = new Nutzdatenblock[] { nd };
             String msg;
@@ -243,12 +242,12 @@ namespace BraneZo.Controller
             // the PIN, so no attempt can lock the medium; other values proceed.
             switch (pinstatus)
             {
-                case 1:
+                case (uint)eric_pinstatus.ERIC_PIN_STATUS_BLOCKED:
                     {
                         resultHandler("Das Sicherheitsmedium ist gesperrt.");
                         return;
                     }
-                case 3:
+                case (uint)eric_pinstatus.ERIC_PIN_STATUS_LAST_RETRY:
                     {
                         resultHandler("Das Sicherheitsmedium wird bei nächster fehlerhafter Passworteingabe gesperrt!!!");
                         return;
@@ -290,9 +289,9 @@ namespace BraneZo.Controller
                 XmlDocument ergebnis = new XmlDocument();
                 ergebnis.LoadXml(ergebnisbody);
                 XPathNavigator navigator = ergebnis.CreateNavigator();
-                XmlNamespaceManager context1 = new XmlNamespaceManager(navigator.NameTable);
-                context1.AddNamespace("x", "http://www.elster.de/elsterxml/schema/v11");
-                XPathNavigator nav = navigator.SelectSingleNode("//x:DatenTeil/x:Nutzdatenblock/x:Nutzdaten", context1);
+                XmlNamespaceManager nsmgr = new XmlNamespaceManager(navigator.NameTable);
+                nsmgr.AddNamespace("x", "http://www.elster.de/elsterxml/schema/v11");
+                XPathNavigator nav = navigator.SelectSingleNode("//x:DatenTeil/x:Nutzdatenblock/x:Nutzdaten", nsmgr);
                 // Strips the default v11 namespace so the unprefixed "//Anfrage/Id" selection
                 // below can match.
                 String s1 = nav.InnerXml.Replace(" xmlns=\"http://www.elster.de/elsterxml/schema/v11\"", "");
@@ -442,12 +441,12 @@ namespace BraneZo.Controller
             }
             switch (pinstatus)
             {
-                case 1:
+                case (uint)eric_pinstatus.ERIC_PIN_STATUS_BLOCKED:
                     {
                         resultHandler("Das Sicherheitsmedium ist gesperrt.");
                         return;
                     }
-                case 3:
+                case (uint)eric_pinstatus.ERIC_PIN_STATUS_LAST_RETRY:
                     {
                         resultHandler("Das Sicherheitsmedium wird bei nächster fehlerhafter Passworteingabe gesperrt!!!");
                         return;
@@ -511,9 +510,9 @@ namespace BraneZo.Controller
                 XmlDocument ergebnis = new XmlDocument();
                 ergebnis.LoadXml(ergebnisbody);
                 XPathNavigator navigator = ergebnis.CreateNavigator();
-                XmlNamespaceManager context1 = new XmlNamespaceManager(navigator.NameTable);
-                context1.AddNamespace("x", "http://www.elster.de/elsterxml/schema/v11");
-                XPathNavigator nav = navigator.SelectSingleNode("//x:DatenTeil/x:Nutzdatenblock/x:Nutzdaten", context1);
+                XmlNamespaceManager nsmgr = new XmlNamespaceManager(navigator.NameTable);
+                nsmgr.AddNamespace("x", "http://www.elster.de/elsterxml/schema/v11");
+                XPathNavigator nav = navigator.SelectSingleNode("//x:DatenTeil/x:Nutzdatenblock/x:Nutzdaten", nsmgr);
                 // The payload under Nutzdaten carries a default v2 namespace; removing it lets the
                 // unprefixed XPath "//Anfrage/Id" below match. Without it the select returns null
                 // and the "no data" message is shown.
@@ -523,15 +522,14 @@ namespace BraneZo.Controller
                 {
                     ergebnis.LoadXml(msg);
                     navigator = ergebnis.CreateNavigator();                   
-                    XPathNavigator nodes = navigator.SelectSingleNode("//Anfrage/Id");
-                    if (nodes != null)
+                    XPathNavigator idNode = navigator.SelectSingleNode("//Anfrage/Id");
+                    if (idNode != null)
                     {
                         // The pickup request is keyed by the "id" attribute of the Id element, not
                         // by its text; abholID takes the text value but is not used to build the
                         // request.
-                        var id = nodes.GetAttribute("id", "");
-                        var xnode =  nodes;
-                        abholID = xnode.Value;
+                        var id = idNode.GetAttribute("id", "");
+                        abholID = idNode.Value;
                         datenabholung = new DatenabholungCType()
                         {
                             version = DatenabholungCTypeVersion.Item17,

@@ -65,12 +65,12 @@ namespace BraneZo.Controller
             }
             switch (pinstatus)
             {
-                case 1:
+                case (uint)eric_pinstatus.ERIC_PIN_STATUS_BLOCKED:
                     {
                         resultHandler("Das Sicherheitsmedium ist gesperrt.");
                         return;
                     }
-                case 3:
+                case (uint)eric_pinstatus.ERIC_PIN_STATUS_LAST_RETRY:
                     {
                         resultHandler("Das Sicherheitsmedium wird bei nächster fehlerhafter Passworteingabe gesperrt!!!");
                         return;
