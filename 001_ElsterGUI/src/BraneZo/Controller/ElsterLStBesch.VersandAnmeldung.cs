@@ -192,12 +192,12 @@ namespace BraneZo.Controller
             }
             string ericDLLPathVersion = elsterConfig.EricDLLPathVersion;
             Eric eric = Eric.GetEric(ericDLLPathVersion, ericDLLPathVersion, false);
-            string pOZpublicKey = ElsterLStBesch.GetPOZpublicKey(eric, elsterConfig);
-            List<spxElsterAnmeldungenProxy> list;
+            string publicKey = GetPOZpublicKey(eric, elsterConfig);
+            List<spxElsterAnmeldungenProxy> anmeldungen;
             try
             {
                 // The test marker goes into the query as in the certificate job.
-                list = context.Database.SqlQuery<spxElsterAnmeldungenProxy>("[spxElsterAnmeldungen] @pk, @testmarker",
+                anmeldungen = context.Database.SqlQuery<spxElsterAnmeldungenProxy>("[spxElsterAnmeldungen] @pk, @testmarker",
                     new SqlParameter("@pk", aus.PK),
                     new SqlParameter("@testmarker", elsterConfig.Testmarker ? "220000000" : "000000000")).ToList();
             }
@@ -208,13 +208,13 @@ namespace BraneZo.Controller
                 Eric.CloseEric();
                 return;
             }
-            if (list.Count == 0)
+            if (anmeldungen.Count == 0)
             {
                 resultHandler("Für diese Ausschüttung ist keine Anmeldung zu erstellen!");
                 Eric.CloseEric();
                 return;
             }
-            txElsterLogSent txElsterLogSent = ErstelleAnmeldung(aus, list[0], eric, elsterConfig, pOZpublicKey);
+            txElsterLogSent txElsterLogSent = ErstelleAnmeldung(aus, anmeldungen[0], eric, elsterConfig, publicKey);
             Eric.CloseEric();
             if (txElsterLogSent == null)
             {
@@ -249,7 +249,7 @@ namespace BraneZo.Controller
         /// it. Returns the unsaved log row with its return line, or null after a message when the
         /// year or the tax number cannot be used.
         /// </summary>
-        internal static txElsterLogSent ErstelleAnmeldung(tbl_ausschuettung aus, spxElsterAnmeldungenProxy proxy, Eric eric, ElsterConfig elsterConfig, string pOZpublicKey)
+        internal static txElsterLogSent ErstelleAnmeldung(tbl_ausschuettung aus, spxElsterAnmeldungenProxy proxy, Eric eric, ElsterConfig elsterConfig, string publicKey)
         {
             DateTime datum = (DateTime)aus.datum;
             lstaJahrSType jahr;
@@ -355,7 +355,7 @@ namespace BraneZo.Controller
                 Testmarker = (elsterConfig.Testmarker ? "220000000" : "000000000"),
                 SteuerJahr = datum.Year,
                 SteuerMonat = datum.Month,
-                PublicKey = pOZpublicKey,
+                PublicKey = publicKey,
                 Steuernummer = steuernummer
             };
             txElsterLogSent.txElsterSentAnmeldungen.Add(new txElsterSentAnmeldungen
@@ -386,9 +386,9 @@ namespace BraneZo.Controller
             string datenteil = GetSerializedAnmeldung(nutzdatenblock);
             string transferXml;
             string validierung;
-            eric_fehlercode eRIC_FEHLERCODE = eric.CreateTH(datenteil, "ElsterAnmeldung", "LStA", "send-Auth", elsterConfig.Testmarker ? "220000000" : null, ElsterKonstanten.HERSTELLER_ID, elsterConfig.DatenuebermittlerName + ";" + elsterConfig.DatenuebermittlerEmail, ElsterKonstanten.PRODUCT_VERSION_FRONTEND, pOZpublicKey, out transferXml, out validierung);
-            eRIC_FEHLERCODE = eric.CheckXML("ElsterAnmeldung", transferXml, out validierung);
-            switch (eRIC_FEHLERCODE)
+            eric_fehlercode fehlercode = eric.CreateTH(datenteil, "ElsterAnmeldung", "LStA", "send-Auth", elsterConfig.Testmarker ? "220000000" : null, ElsterKonstanten.HERSTELLER_ID, elsterConfig.DatenuebermittlerName + ";" + elsterConfig.DatenuebermittlerEmail, ElsterKonstanten.PRODUCT_VERSION_FRONTEND, publicKey, out transferXml, out validierung);
+            fehlercode = eric.CheckXML("ElsterAnmeldung", transferXml, out validierung);
+            switch (fehlercode)
             {
                 case eric_fehlercode.ERIC_OK:
                     txElsterLogSent.ElsterXml = transferXml;
@@ -397,7 +397,7 @@ namespace BraneZo.Controller
                 case eric_fehlercode.ERIC_GLOBAL_UNKNOWN_PARAMETER_ERROR:
                 case eric_fehlercode.ERIC_GLOBAL_FUNKTION_NICHT_UNTERSTUETZT:
                     txElsterLogSent.ErrCode = 109;
-                    resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eRIC_FEHLERCODE.ToString());
+                    resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + fehlercode.ToString());
                     break;
                 case eric_fehlercode.ERIC_IO_READER_SCHEMA_VALIDIERUNGSFEHLER:
                     {
@@ -406,14 +406,14 @@ namespace BraneZo.Controller
                         {
                             File.Delete(dumpdatei);
                         }
-                        ElsterLStBesch.writeXMLStringToFile(transferXml, dumpdatei, "UTF-8");
-                        resultHandler("\n\nValidierungsfehler\n" + ElsterLStBesch.GetReadableValidationResult(validierung, transferXml) + "\nAusführlicher Fehlertext:\n" + validierung);
+                        writeXMLStringToFile(transferXml, dumpdatei, "UTF-8");
+                        resultHandler("\n\nValidierungsfehler\n" + GetReadableValidationResult(validierung, transferXml) + "\nAusführlicher Fehlertext:\n" + validierung);
                         txElsterLogSent.ElsterXml = transferXml;
                         txElsterLogSent.ErrCode = 100;
                         break;
                     }
                 default:
-                    resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + eRIC_FEHLERCODE.ToString() + " Fehlertext:" + validierung);
+                    resultHandler("Unbekannter Fehler im ERIC-Modul Fehlernummer: " + fehlercode.ToString() + " Fehlertext:" + validierung);
                     break;
             }
             return txElsterLogSent;
