@@ -649,7 +649,7 @@ namespace BraneZo.Controller
 
                 responselength = Marshal.ReadInt32(lengthPtr);
                 Marshal.FreeHGlobal(lengthPtr);
-                // Nullgröße ist ein erlaubter Wert (wenn nämlich nichts übergeben werden soll
+                // Nullgröße ist ein erlaubter Wert (wenn nämlich nichts übergeben werden soll)
                 eric.CloseHandleToCertificate(handle);
 
                 // The file name is built from the trimmed transfer ticket in the temp folder, so

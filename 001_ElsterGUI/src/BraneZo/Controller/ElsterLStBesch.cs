@@ -52,10 +52,10 @@ namespace BraneZo.Controller {
 
             string fehler_match_string = @"Fehler: XML Document in Zeile";
 
-            while (true) //BEACHTE: EIN endloslose-Schleife webb in 'break' endet
+            while (true) //BEACHTE: EINE Endlos-Schleife, die in 'break' endet
             {
                 string errline = sr1.ReadLine();
-                if (errline == null) break;  //Falls alle Zeilen des XML-Fehlerzeichentreings abgearbeitet sind.
+                if (errline == null) break;  //Falls alle Zeilen des XML-Fehlerstrings abgearbeitet sind.
 
                 int suche1 = errline.IndexOf(fehler_match_string);
                 if (suche1 >= 0)
