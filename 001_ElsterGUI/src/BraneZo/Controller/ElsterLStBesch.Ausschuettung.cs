@@ -545,7 +545,7 @@ namespace BraneZo.Controller
                         return;
                     }
                 }
-                AdressStrasseHandler adressStrasseHandler2 = new AdressStrasseHandler(mitarbeiterdatum.SchuldnerStrasse);
+                AdressStrasseHandler schuldnerStrasse = new AdressStrasseHandler(mitarbeiterdatum.SchuldnerStrasse);
                 // Element names and values are two parallel arrays. They must be filled under the
                 // same conditions and in the same order, so that each name lines up with its
                 // value.
@@ -553,11 +553,11 @@ namespace BraneZo.Controller
                 {
                     ItemsArbeitgeberAdresse.Str
                 };
-                if (adressStrasseHandler2.Hnr != "")
+                if (schuldnerStrasse.Hnr != "")
                 {
                     adrNamedVal.Add(ItemsArbeitgeberAdresse.Hausnummer);
                 }
-                if (adressStrasseHandler2.HnrZusatz != "")
+                if (schuldnerStrasse.HnrZusatz != "")
                 {
                     adrNamedVal.Add(ItemsArbeitgeberAdresse.HNrZusatz);
                 }
@@ -572,14 +572,14 @@ namespace BraneZo.Controller
                     adrNamedVal.Add(ItemsArbeitgeberAdresse.AuslandsPLZ);
                 }
                 List<object> adrVal = new List<object>();
-                adrVal.Add(adressStrasseHandler2.Str);
-                if (adressStrasseHandler2.Hnr != "")
+                adrVal.Add(schuldnerStrasse.Str);
+                if (schuldnerStrasse.Hnr != "")
                 {
-                    adrVal.Add(adressStrasseHandler2.Hnr);
+                    adrVal.Add(schuldnerStrasse.Hnr);
                 }
-                if (adressStrasseHandler2.HnrZusatz != "")
+                if (schuldnerStrasse.HnrZusatz != "")
                 {
-                    adrVal.Add(adressStrasseHandler2.HnrZusatz);
+                    adrVal.Add(schuldnerStrasse.HnrZusatz);
                 }
                 adrVal.Add(mitarbeiterdatum.SchuldnerOrt);
                 if (mitarbeiterdatum.SchuldnerLand == "DE" || mitarbeiterdatum.SchuldnerLand == null)
